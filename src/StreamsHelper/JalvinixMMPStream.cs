@@ -1,4 +1,3 @@
-using Pelsarix.Resource;
 using System;
 using System.Collections.Concurrent;
 using System.Net;
@@ -85,7 +84,6 @@ namespace Pelsarix.StreamsHelper {
                 {
                     Thread.Sleep(1);
                 }
-                Background.Abort();
                 this.bStopThread = false;
                 Background = null;
                 Server.Close();

@@ -1,6 +1,5 @@
 using System;
 using System.Net;
-using Pelsarix.Resource;
 
 namespace Pelsarix.StreamsHelper
 {

@@ -1,4 +1,3 @@
-using Pelsarix.Resource;
 using System;
 using System.Collections.Concurrent;
 using System.Net;
