@@ -1,9 +1,12 @@
 using System;
+using System.Collections.Generic;
 using System.IO.Ports;
 using System.Linq;
 using System.Net;
 using System.Net.NetworkInformation;
 using System.Net.Sockets;
+using Pelsarix.Ip4;
+using Pelsarix.SerialCommunications;
 
 namespace Pelsarix
 {
@@ -1181,6 +1184,173 @@ namespace Pelsarix
                 }
                 return Result;
             }
+
+            #region OpenAndClose
+
+            /// <summary>
+            /// Opens a connection to a brain over TCP or UDP, on IPv4 or IPv6. An open connection
+            /// is closed first.
+            /// </summary>
+            /// <param name="sHost">The brain's address. UDP takes a literal IP address.</param>
+            /// <param name="i32Port">The brain's JalvinixMMP port.</param>
+            /// <param name="eConnection">TcpIp, UdpIp, TcpIpv6 or UdpIpv6.</param>
+            /// <param name="i32TimeoutMs">How long to wait for the connection and for each response.</param>
+            /// <param name="i32ReadDataFreshnessMs">How long a read is answered from the cache; 0 turns the cache off.</param>
+            /// <returns>0 on success; -1 on a fault.</returns>
+            public Int32 Open(String sHost, Int32 i32Port, JalvinixMMP.Connection eConnection, Int32 i32TimeoutMs, Int32 i32ReadDataFreshnessMs)
+            {
+                Int32 i32Result = -1;
+                lock (objLock)
+                {
+                    Close();
+                    if (String.IsNullOrEmpty(sHost) || (i32TimeoutMs <= 0) || (eConnection == JalvinixMMP.Connection.SerialOst))
+                    {
+                        bCommFault = false;
+                        bArgumentFault = true;
+                        bProtocolFault = false;
+                        sFaultMessage = "An argument is invalid: sHost, i32TimeoutMs or eConnection.";
+                        LogErrorInformation();
+                        return -1;
+                    }
+                    SetDevice(eConnection, 0, sHost, i32Port, i32TimeoutMs, i32ReadDataFreshnessMs);
+                    switch (eConnection)
+                    {
+                        case JalvinixMMP.Connection.TcpIp:
+                        case JalvinixMMP.Connection.TcpIpv6:
+                            oTcp = new Tcp_Client();
+                            if (eConnection == JalvinixMMP.Connection.TcpIp)
+                                i32Result = oTcp.Open(sHost, i32Port, i32TimeoutMs);
+                            else
+                                i32Result = oTcp.Open6(sHost, i32Port, i32TimeoutMs);
+                            sFaultMessage = oTcp.strError;
+                            break;
+                        case JalvinixMMP.Connection.UdpIp:
+                        case JalvinixMMP.Connection.UdpIpv6:
+                            oUdp = new Udp_Client();
+                            if (eConnection == JalvinixMMP.Connection.UdpIp)
+                                i32Result = oUdp.Open(sHost, i32Port);
+                            else
+                                i32Result = oUdp.Open6(sHost, i32Port);
+                            sFaultMessage = oUdp.sError;
+                            break;
+                    }
+                    return OpenResult(i32Result == 0);
+                }
+            }
+
+            /// <summary>
+            /// Opens a connection to a brain on a serial link. An open connection is closed first.
+            /// </summary>
+            /// <param name="sPortName">The serial port, such as "COM1" or "/dev/ttyS0".</param>
+            /// <param name="i32BaudRate">Bits per second.</param>
+            /// <param name="byDeviceAddress">The brain's address on the link.</param>
+            /// <param name="i32TimeoutMs">How long to wait for each response.</param>
+            /// <param name="i32ReadDataFreshnessMs">How long a read is answered from the cache; 0 turns the cache off.</param>
+            /// <returns>0 on success; -1 on a fault.</returns>
+            public Int32 OpenSerial(String sPortName, Int32 i32BaudRate, Byte byDeviceAddress, Int32 i32TimeoutMs, Int32 i32ReadDataFreshnessMs)
+            {
+                lock (objLock)
+                {
+                    Close();
+                    if (String.IsNullOrEmpty(sPortName) || (i32TimeoutMs <= 0))
+                    {
+                        bCommFault = false;
+                        bArgumentFault = true;
+                        bProtocolFault = false;
+                        sFaultMessage = "An argument is invalid: sPortName or i32TimeoutMs.";
+                        LogErrorInformation();
+                        return -1;
+                    }
+                    SetDevice(JalvinixMMP.Connection.SerialOst, byDeviceAddress, sPortName, i32BaudRate, i32TimeoutMs, i32ReadDataFreshnessMs);
+                    serialost = new O22Serial();
+                    Boolean bOpened = serialost.OpenBinaryOst(sPortName, i32BaudRate, 8, StopBits.One, Handshake.None, Parity.Space, i32TimeoutMs, false);
+                    sFaultMessage = serialost.ExceptionMessage;
+                    return OpenResult(bOpened);
+                }
+            }
+
+            /// <summary>
+            /// Closes the connection and drops the read cache.
+            /// </summary>
+            /// <returns>0</returns>
+            public Int32 Close()
+            {
+                lock (objLock)
+                {
+                    bIsOpen = false;
+                    if (oTcp != null)
+                    {
+                        oTcp.Close();
+                        oTcp = null;
+                    }
+                    if (oUdp != null)
+                    {
+                        // Shutdown throws on an unconnected UDP socket off Windows; the socket is
+                        // closed all the same.
+                        try
+                        {
+                            oUdp.Close();
+                        }
+                        catch (SocketException)
+                        {
+                            oUdp.m_ClientSocket.Close();
+                        }
+                        oUdp = null;
+                    }
+                    if (serialost != null)
+                    {
+                        serialost.Close();
+                        serialost = null;
+                    }
+                    aryCacheDictionary[byDeviceIndex] = new Dictionary<Int64, Int32>();
+                    ary2dCache[byDeviceIndex] = new List<MMPCache>();
+                }
+                return 0;
+            }
+
+            /// <summary>
+            /// Keeps the connection's settings, for the transactions and the log, and gives the
+            /// device an empty read cache.
+            /// </summary>
+            internal void SetDevice(JalvinixMMP.Connection eConnection, Byte byDeviceIndex, String sHost, Int32 i32Port, Int32 i32TimeoutMs, Int32 i32ReadDataFreshnessMs)
+            {
+                this.eThisConnection = eConnection;
+                this.byDeviceIndex = byDeviceIndex;
+                this.sThisHostname = sHost;
+                this.i32ThisHostJalvinixMmpPort = i32Port;
+                this.i32aryTimeoutMs[byDeviceIndex] = i32TimeoutMs;
+                this.i32aryReadDataFreshnessMs[byDeviceIndex] = i32ReadDataFreshnessMs;
+                this.aryCacheDictionary[byDeviceIndex] = new Dictionary<Int64, Int32>();
+                this.ary2dCache[byDeviceIndex] = new List<MMPCache>();
+            }
+
+            /// <summary>
+            /// Ends an open: on failure the transport's error text stays in sFaultMessage as a
+            /// communication fault; on success the faults are cleared.
+            /// </summary>
+            internal Int32 OpenResult(Boolean bOpened)
+            {
+                if (!bOpened)
+                {
+                    String sTransportError = sFaultMessage;
+                    Close();
+                    bCommFault = true;
+                    bArgumentFault = false;
+                    bProtocolFault = false;
+                    sFaultMessage = "Communication fault occurred (Open)::" + sTransportError;
+                    LogErrorInformation();
+                    return -1;
+                }
+                bCommFault = false;
+                bArgumentFault = false;
+                bProtocolFault = false;
+                sFaultMessage = "";
+                i32JalvinixMmpProtocolResultCode = 0;
+                bIsOpen = true;
+                return 0;
+            }
+
+            #endregion
         }
     }
 }

@@ -95,10 +95,10 @@ namespace Pelsarix.Ip4
                 }
                 catch (System.Exception exi)
                 {
-                    // A new SocketException reads the thread's last socket error; 10035 is
-                    // WSAEWOULDBLOCK, meaning the connect is still in progress rather than failed.
-                    SocketException socketException = new SocketException();
-                    if (socketException.ErrorCode != 10035)
+                    // WouldBlock or InProgress means the connect is still in progress rather than
+                    // failed.
+                    SocketException socketException = exi as SocketException;
+                    if (socketException == null || (socketException.SocketErrorCode != SocketError.WouldBlock && socketException.SocketErrorCode != SocketError.InProgress))
                     {
                         strError = exi.ToString();
                         return -1;
@@ -176,8 +176,8 @@ namespace Pelsarix.Ip4
                 }
                 catch (System.Exception exi)
                 {
-                    SocketException socketException = new SocketException();
-                    if (socketException.ErrorCode != 10035)
+                    SocketException socketException = exi as SocketException;
+                    if (socketException == null || (socketException.SocketErrorCode != SocketError.WouldBlock && socketException.SocketErrorCode != SocketError.InProgress))
                     {
                         strError = exi.ToString();
                         return -1;

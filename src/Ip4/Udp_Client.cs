@@ -116,9 +116,9 @@ namespace Pelsarix.Ip4
                 {
                     try
                     {
-                        // The family given here does not matter; ReceiveFrom replaces it with the
-                        // sender's endpoint.
-                        EndPoint ep = new IPEndPoint(0, 0);
+                        // ReceiveFrom replaces this with the sender's endpoint, but it must be of
+                        // the socket's own family.
+                        EndPoint ep = new IPEndPoint(m_ClientSocket.AddressFamily == AddressFamily.InterNetworkV6 ? IPAddress.IPv6Any : IPAddress.Any, 0);
                         i32Value = m_ClientSocket.ReceiveFrom(byary, byary.Length, SocketFlags.None, ref ep);
                         if (i32Value == 0)
                         {
@@ -176,7 +176,7 @@ namespace Pelsarix.Ip4
                 {
                     try
                     {
-                        end_point_c = new IPEndPoint(0, 0);
+                        end_point_c = new IPEndPoint(m_ClientSocket.AddressFamily == AddressFamily.InterNetworkV6 ? IPAddress.IPv6Any : IPAddress.Any, 0);
                         // Offset and size limit where the datagram lands in the buffer; a larger
                         // datagram raises an exception and returns -1.
                         i32Value = m_ClientSocket.ReceiveFrom(byary, iOffset, iMaxSize, SocketFlags.None, ref end_point_c);

@@ -6,7 +6,7 @@ namespace Pelsarix.TorneRix
     /// <summary>
     /// The root class for the entire TorneRix.dll
     /// </summary>
-    public class JalvinixMMP
+    public partial class JalvinixMMP
     {
         #region Constants and Enums
 
@@ -194,6 +194,72 @@ namespace Pelsarix.TorneRix
             QuadratureSimple = 0x0004,
             QuadratureIndex = 0x0041
         }
+
+        internal enum ePointType
+        {
+            cePointTypeDigitalOutput = 0,
+            cePointTypeDigitalInputPullDown = 1
+        }
+
+        internal const Int32 i32cBasicBufferSize = 65535;
+        internal const Int32 i32cMMPLowDensityDigitalBankLength = 24;
+        internal const Int32 i32cMinimumTimeoutMs = 51;
+        internal const Int32 i32cMmpPid1BlockSize = 80;
+        internal const Int32 i32cMmpPid2BlockSize = 128;
+        internal const Int32 i32cStreamingMMPAddressLength = 60;
+        internal const Int32 i32Rack4096Points = 4096;
+        internal const Int64 i64cMmpPulseConfigureLength = 48;
+        internal const Int64 i64cMMPPointConfiguration4096 = 0xFFFFF0100000;
+        internal const Int64 i64cMMPScannerFlagRead = 0xFFFFF0300054;
+
+        internal const Int64 i64cMMPCommandStatus = 0xFFFFF0400000;
+        internal const Int64 i64cMMPFOrCStatus = 0xFFFFF0401000;
+        internal const Int64 i64cMMPWatchdogTimeMs = 0xFFFFF0402000;
+        internal const Int64 i64cMMPDateTimeAddress = 0xFFFFF0403000;
+        internal const Int64 i64cMMPScannerFlagWrite = 0xFFFFF0404000;
+        internal const Int64 i64cMMPSerialPortConfig = 0xFFFFF0405000;
+        internal const Int64 i64cMMPSerialPortEom = 0xFFFFF0406000;
+        internal const Int64 i64cMMPSerialPortMode = 0xFFFFF0407000;
+        internal const Int64 i64cMMPSsiModuleBase = 0xFFFFF0408000;
+        internal const Int64 i64cMMPStreamingAddress = 0xFFFFF0409000;
+        internal const Int64 i64cMmpEnableSbCommunicationBlinkCode = 0xFFFFF040A000;
+        internal const Int64 i64cMmpPidQuantityAddress = 0xFFFFF040B000;
+        internal const Int64 i64cMmpPid1Base = 0xFFFFF040C000;
+        internal const Int64 i64cMmpPid2Base = 0xFFFFF041C000;
+        internal const Int64 i64cMmpCustomAddresses = 0xFFFFF042C000;
+        internal const Int64 i64cMmpCustomData = 0xFFFFF042D000;
+        internal const Int64 i64cMMPScratchpadBitsRead = 0xFFFFF042E000;
+        internal const Int64 i64cMMPScratchpadBitsWrite = 0xFFFFF042F000;
+        internal const Int64 i64cMMPF32Scratchpad0 = 0xFFFFF0430000;
+        internal const Int64 i64cMMPF32Scratchpad1 = 0xFFFFF0431000;
+        internal const Int64 i64cMMPI32Scratchpad0 = 0xFFFFF043A000;
+        internal const Int64 i64cMMPI32Scratchpad1 = 0xFFFFF043B000;
+        internal const Int64 i64cMMPI64Scratchpad0 = 0xFFFFF0444000;
+        internal const Int64 i64cMMPStringAddressBase = 0xFFFFF0446000;
+        internal const Int64 i64cMMPLowDensityDigitalBankArea64 = 0xFFFFF0449000;
+        internal const Int64 i64cMMPDigitalBankWrite64 = 0xFFFFF044A000;
+        internal const Int64 i64cMMPDigitalActivateCounters64 = 0xFFFFF044B000;
+        internal const Int64 i64cMMPCounterStatus = 0xFFFFF044C000;
+        internal const Int64 i64cMMPOnLatchBase64 = 0xFFFFF044D000;
+        internal const Int64 i64cMMPOffLatchBase64 = 0xFFFFF044E000;
+        internal const Int64 i64cMMPReadCounterBase64 = 0xFFFFF044F000;
+        internal const Int64 i64cMMPReadClearCounterBase64 = 0xFFFFF0450000;
+        internal const Int64 i64cMMPAnalogBankStates64 = 0xFFFFF0451000;
+        internal const Int64 i64cMMPAnalogReadClearMin = 0xFFFFF0452000;
+        internal const Int64 i64cMMPAnalogReadClearMax = 0xFFFFF0453000;
+        internal const Int64 i64cMMPAnalogPointRead = 0xFFFFF0454000;
+        internal const Int64 i64cMMPAnalogBankWriteEu64 = 0xFFFFF0455000;
+        internal const Int64 i64cMMPAnalogBankWriteCount64 = 0xFFFFF0456000;
+        internal const Int64 i64cMMPPointConfiguration64 = 0xFFFFF0457000;
+        internal const Int64 i64cMMPHighDensityDigitalStateLatch = 0xFFFFF0458000;
+        internal const Int64 i64cMMPHighDensityDigitalReadClear = 0xFFFFF0459000;
+        internal const Int64 i64cMMPHighDensityDigitalCounters = 0xFFFFF045A000;
+        internal const Int64 i64cMMPHighDensityDigitalCountersClear = 0xFFFFF045B000;
+        internal const Int64 i64cMMPHighDensityWrite = 0xFFFFF045C000;
+        internal const Int64 i64cMMPAnalogEus512 = 0xFFFFF045D000;
+        internal const Int64 i64cMmpDigital64PointArea = 0xFFFFF045E000;
+        internal const Int64 i64cMmpPulseConfigure = 0xFFFFF045F000;
+        internal const Int64 i64cMmpPulseMustStartOnBankArea = 0xFFFFF0465000;
 
         #endregion
 

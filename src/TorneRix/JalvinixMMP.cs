@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.Net;
 using System.Net.Sockets;
@@ -16,6 +17,48 @@ namespace Pelsarix.TorneRix
 public partial class JalvinixMMP
     {
         #region InternalVariables
+        internal object objLock = new object();
+        internal Boolean bIsOpen;
+        internal Boolean bCommFault;
+        internal Boolean bProtocolFault;
+        internal Boolean bArgumentFault;
+        internal String sFaultMessage = "";
+        internal Byte[] byaryRx = new Byte[2048];
+        internal Byte[] byaryTx = new Byte[i32cBasicBufferSize + 16];
+        internal Byte byDeviceIndex;
+        internal JalvinixMMP.Connection eThisConnection;
+        internal Tcp_Client oTcp;
+        internal Udp_Client oUdp;
+        internal O22Serial serialost;
+        internal Int32[] i32aryTimeoutMs = new Int32[256];
+        internal Int32[] i32aryReadDataFreshnessMs = new Int32[256];
+        internal Dictionary<Int64, Int32>[] aryCacheDictionary = new Dictionary<Int64, Int32>[256];
+        internal List<MMPCache>[] ary2dCache = new List<MMPCache>[256];
+        internal Int64 i64LastTransactionTimeMs;
+        internal Int32 i32DataRequestLength;
+        internal Int32 i32JalvinixMmpProtocolResultCode;
+        internal String sAssembly = typeof(JalvinixMMP).Assembly.GetName().Version.ToString();
+        internal String sThisHostname = "";
+        internal Int32 i32ThisHostJalvinixMmpPort;
+        internal Int32 i32JalvinixMmpSequenceId;
+
+        /// <summary>
+        /// The 6-bit sequence id of the last request sent.
+        /// </summary>
+        internal Int32 JalvinixMmpSequenceId { get { return i32JalvinixMmpSequenceId; } }
+
+        /// <summary>
+        /// Advances the 6-bit sequence id, wrapping from 63 to 0, and returns it.
+        /// </summary>
+        internal Int32 NextJalvinixMmpSequenceId
+        {
+            get
+            {
+                i32JalvinixMmpSequenceId = (i32JalvinixMmpSequenceId + 1) & 0x3F;
+                return i32JalvinixMmpSequenceId;
+            }
+        }
+
         internal void InvalidateCacheEntry(Int64 i64MmpReadAddress, int i32RequestLength)
         {
             // Caching is active only when the freshness window for the current device is positive;
@@ -244,6 +287,228 @@ public partial class JalvinixMMP
                 InvalidateReadCache();
             }
             return 0;
+        }
+
+        /// <summary>
+        /// Reads a block of data from an JalvinixMMP address, or from the read cache while it is
+        /// fresh, and leaves the data in byaryRx from offset 0.
+        /// </summary>
+        /// <returns>0 when the data was read; negative values indicate a fault.</returns>
+        internal Int32 BlockReadRequest(Int64 i64MmpAddress, Int32 i32Length, Boolean bUseCache)
+        {
+            Int32 i32Result = -1;
+            Int32 i32TxLength = 0;
+            Int32 i32RxLength = 0;
+            Byte[] byaryTemp;
+            if (i32Length > i32cBasicBufferSize)
+            {
+                bProtocolFault = false;
+                bArgumentFault = true;
+                bCommFault = false;
+                sFaultMessage = "JalvinixMMP An JalvinixMMP message larger than 65535 bytes was requested.";
+                LogErrorInformation();
+                return -1;
+            }
+            // The cache key is the one InvalidateCacheEntry builds; a fresh entry answers without
+            // any I/O.
+            Int64 i64Key = (i64MmpAddress << 16) | (UInt32)i32Length;
+            Int32 i32CacheIndex = -1;
+            if ((i32aryReadDataFreshnessMs[byDeviceIndex] > 0) && (aryCacheDictionary[byDeviceIndex].ContainsKey(i64Key)))
+            {
+                i32CacheIndex = aryCacheDictionary[byDeviceIndex][i64Key];
+                if (bUseCache && ary2dCache[byDeviceIndex][i32CacheIndex].CacheValid(i32aryReadDataFreshnessMs[byDeviceIndex]))
+                {
+                    ary2dCache[byDeviceIndex][i32CacheIndex].GetCache(byaryRx);
+                    return 0;
+                }
+            }
+            Int32 i32AddressHigh = (Int32)(i64MmpAddress >> 32) & 0xFFFF;
+            Int32 i32AddressLow = (Int32)i64MmpAddress;
+
+            // 0x50 in the low bits marks a block read request; the requested length goes in the
+            // upper 16 bits of the fourth word, as in a write.
+            byaryTemp = BitConverter.GetBytes(IPAddress.HostToNetworkOrder((NextJalvinixMmpSequenceId << 10) | 0x50));
+            Array.Copy(byaryTemp, 0, byaryTx, i32TxLength, byaryTemp.Length);
+            i32TxLength += byaryTemp.Length;
+            byaryTemp = BitConverter.GetBytes(IPAddress.HostToNetworkOrder(i32AddressHigh));
+            Array.Copy(byaryTemp, 0, byaryTx, i32TxLength, byaryTemp.Length);
+            i32TxLength += byaryTemp.Length;
+            byaryTemp = BitConverter.GetBytes(IPAddress.HostToNetworkOrder(i32AddressLow));
+            Array.Copy(byaryTemp, 0, byaryTx, i32TxLength, byaryTemp.Length);
+            i32TxLength += byaryTemp.Length;
+            byaryTemp = BitConverter.GetBytes(IPAddress.HostToNetworkOrder(i32Length << 16));
+            Array.Copy(byaryTemp, 0, byaryTx, i32TxLength, byaryTemp.Length);
+            i32TxLength += byaryTemp.Length;
+            i32DataRequestLength = i32Length;
+
+            Stopwatch oStopwatch = new Stopwatch();
+            oStopwatch.Start();
+            switch (eThisConnection)
+            {
+                case JalvinixMMP.Connection.UdpIp:
+                case JalvinixMMP.Connection.UdpIpv6:
+                    i32Result = oUdp.Send(byaryTx, i32TxLength);
+                    break;
+                case JalvinixMMP.Connection.TcpIp:
+                case JalvinixMMP.Connection.TcpIpv6:
+                    i32Result = oTcp.Send(byaryTx, i32TxLength);
+                    break;
+                case JalvinixMMP.Connection.SerialOst:
+                    serialost.EmptyReceiveBuffer();
+                    serialost.SendOst(byDeviceIndex, O22Serial.OstProtocolTypes.JalvinixMmp, byaryTx, i32TxLength);
+                    break;
+            }
+
+            Boolean bSequenceMismatchSeen = false;
+            Int32 i32TransactionCode = 0;
+            Int32 i32ResponseLength = 0;
+            while (true)
+            {
+                switch (eThisConnection)
+                {
+                    case JalvinixMMP.Connection.UdpIp:
+                    case JalvinixMMP.Connection.UdpIpv6:
+                        i32Result = oUdp.Receive(byaryRx, i32aryTimeoutMs[0]);
+                        i32RxLength = i32Result;
+                        break;
+                    case JalvinixMMP.Connection.TcpIp:
+                    case JalvinixMMP.Connection.TcpIpv6:
+                        // TCP may deliver a response in pieces: the 16-byte header is gathered
+                        // first, then the data, but only when the header announces the length
+                        // asked for.
+                        i32RxLength = 0;
+                        do
+                        {
+                            if (i32RxLength < 16)
+                            {
+                                i32Result = oTcp.Receive(byaryRx, i32RxLength, 16 - i32RxLength, i32aryTimeoutMs[0]);
+                            }
+                            else
+                            {
+                                i32Result = oTcp.Receive(byaryRx, i32RxLength, 16 + i32Length - i32RxLength, i32aryTimeoutMs[0]);
+                            }
+                            if (i32Result > 0)
+                            {
+                                i32RxLength += i32Result;
+                            }
+                        } while ((i32Result > 0) && ((i32RxLength < 16) || ((i32RxLength < 16 + i32Length) &&
+                            (IPAddress.NetworkToHostOrder(BitConverter.ToInt32(byaryRx, 12)) >> 16 & 0xFFFF) == i32Length)));
+                        break;
+                    case JalvinixMMP.Connection.SerialOst:
+                        int i32SerialTimeoutMs = Math.Max(i32cMinimumTimeoutMs, i32aryTimeoutMs[byDeviceIndex] / 2);
+                        i32Result = serialost.ReceiveOst(O22Serial.OstProtocolTypes.JalvinixMmp, byaryRx, i32SerialTimeoutMs);
+                        i32RxLength = i32Result;
+                        break;
+                }
+                i64LastTransactionTimeMs = oStopwatch.ElapsedMilliseconds;
+                if (i32Result == 0)
+                {
+                    bCommFault = true;
+                    bProtocolFault = false;
+                    bArgumentFault = false;
+                    if (bSequenceMismatchSeen)
+                    {
+                        sFaultMessage = "BlockReadRequest; Timeout waiting for valid data. Responses arrived but did not match the correct sequence ID.";
+                    }
+                    else
+                    {
+                        sFaultMessage = "BlockReadRequest; Timeout, no data was received. Either the remote host didn't receive the request or a packet was dropped. Issuing a command to reset to defaults and reboot or reboot device may cause this message to occur.";
+                    }
+                    LogErrorInformation();
+                    return -1;
+                }
+                if (i32Result < 0)
+                {
+                    sFaultMessage = "Communication fault occurred (BlockReadRequest)";
+                    switch (eThisConnection)
+                    {
+                        case JalvinixMMP.Connection.UdpIp:
+                        case JalvinixMMP.Connection.UdpIpv6:
+                            sFaultMessage = sFaultMessage + "::" + oUdp.sError;
+                            break;
+                        case JalvinixMMP.Connection.TcpIp:
+                        case JalvinixMMP.Connection.TcpIpv6:
+                            sFaultMessage = sFaultMessage + "::" + oTcp.strError;
+                            break;
+                        case JalvinixMMP.Connection.SerialOst:
+                            sFaultMessage = sFaultMessage + "::" + serialost.ExceptionMessage;
+                            break;
+                    }
+                    bCommFault = true;
+                    bProtocolFault = false;
+                    bArgumentFault = false;
+                    LogErrorInformation();
+                    return -2;
+                }
+
+                Int32 i32Header = IPAddress.NetworkToHostOrder(BitConverter.ToInt32(byaryRx, 0));
+                Int32 i32ResponseSequenceId = (i32Header >> 10) & 0x3F;
+                i32TransactionCode = (i32Header >> 4) & 0x0F;
+                Int32 i32Status = IPAddress.NetworkToHostOrder(BitConverter.ToInt32(byaryRx, 4));
+                Int32 i32ResponseCode = (i32Status >> 12) & 0x0F;
+                i32ResponseLength = (IPAddress.NetworkToHostOrder(BitConverter.ToInt32(byaryRx, 12)) >> 16) & 0xFFFF;
+                if (i32ResponseCode != 0)
+                {
+                    i32JalvinixMmpProtocolResultCode = i32ResponseCode;
+                    return -10;
+                }
+                if (i32ResponseSequenceId == JalvinixMmpSequenceId)
+                {
+                    break;
+                }
+                if ((eThisConnection == JalvinixMMP.Connection.TcpIp) || (eThisConnection == JalvinixMMP.Connection.TcpIpv6))
+                {
+                    bProtocolFault = true;
+                    bCommFault = false;
+                    bArgumentFault = false;
+                    sFaultMessage = "Protocol fault. Sequence ID mismatch.";
+                    LogErrorInformation();
+                    return -11;
+                }
+                if ((eThisConnection != JalvinixMMP.Connection.UdpIp) && (eThisConnection != JalvinixMMP.Connection.UdpIpv6) && (eThisConnection != JalvinixMMP.Connection.SerialOst))
+                {
+                    break;
+                }
+                bSequenceMismatchSeen = true;
+            }
+
+            // Transaction code 7 is the read response; it must carry exactly the data asked for.
+            if ((i32TransactionCode != 7) || (i32ResponseLength != i32Length) || (i32RxLength < 16 + i32Length))
+            {
+                bProtocolFault = true;
+                bCommFault = false;
+                bArgumentFault = false;
+                sFaultMessage = "Protocol fault. Transaction code mismatch.";
+                LogErrorInformation();
+                return -12;
+            }
+            Array.Copy(byaryRx, 16, byaryRx, 0, i32Length);
+            if (i32aryReadDataFreshnessMs[byDeviceIndex] > 0)
+            {
+                if (i32CacheIndex >= 0)
+                {
+                    ary2dCache[byDeviceIndex][i32CacheIndex].UpdateCache(byaryRx);
+                }
+                else
+                {
+                    MMPCache oCache = new MMPCache();
+                    oCache.Set(i64MmpAddress, byaryRx, i32Length);
+                    aryCacheDictionary[byDeviceIndex][i64Key] = ary2dCache[byDeviceIndex].Count;
+                    ary2dCache[byDeviceIndex].Add(oCache);
+                }
+            }
+            return 0;
+        }
+
+        /// <summary>
+        /// Marks every cached read of the current device stale, so the next reads go to the device.
+        /// </summary>
+        internal void InvalidateReadCache()
+        {
+            foreach (MMPCache oCache in ary2dCache[byDeviceIndex])
+            {
+                oCache.Invalidate();
+            }
         }
 
         /// <summary>
