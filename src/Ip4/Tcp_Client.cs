@@ -218,7 +218,6 @@ namespace Pelsarix.Ip4
             // Now Leave Connect Mode, put it back into Connected Mode.
             try
             {
-                m_ClientSocket.DontFragment = true;
                 m_ClientSocket.ReceiveBufferSize = 256 * 1024;
                 m_ClientSocket.SendBufferSize = 256 * 1024;
                 m_ClientSocket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.KeepAlive, true);
