@@ -1143,10 +1143,7 @@ namespace Pelsarix
                     if (System.BitConverter.IsLittleEndian == true)
                         Array.Reverse(byBlink);
 
-                    // The flag goes through the shared transmit buffer. The lock keeps other
-                    // requests from overwriting that buffer before the write.
-                    System.Array.Copy(byBlink, 0, byaryTx, 0, byBlink.Length);
-                    Result = BlockWriteRequest(i64cMmpEnableSbCommunicationBlinkCode, byaryTx, 0, 4);
+                    Result = BlockWriteRequest(i64cMmpEnableSbCommunicationBlinkCode, byBlink, 0, 4);
                 }
                 return Result;
             }

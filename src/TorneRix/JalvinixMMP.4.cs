@@ -820,21 +820,18 @@ namespace Pelsarix.TorneRix
 
                 long i64DestAddress = i64cMMPPointConfiguration64 + (i32PointNumber * 64) + i64cMmpPulseConfigureLength;
 
-                // byaryTx is a shared transmit buffer. Clearing 16 bytes stops a shorter name from
-                // carrying over bytes left by an earlier request.
-                for (int i1 = 0; i1 <= 15; i1++)
-                {
-                    byaryTx[i1] = 0;
-                }
+                // The name is staged in its own zeroed 16 bytes; BlockWriteRequest builds its
+                // request in byaryTx.
+                byte[] byaryName = new byte[16];
 
                 // The limit is 15 bytes, so the name is cut after encoding. ASCII gives one byte
                 // per character, so this equals 15 characters.
-                Array.Copy(baryTempTx, 0, byaryTx, 0, Math.Min(baryTempTx.Length, 15));
+                Array.Copy(baryTempTx, 0, byaryName, 0, Math.Min(baryTempTx.Length, 15));
 
                 // Byte 15 is always zero, so even a 15-byte name ends with a terminator.
-                byaryTx[15] = 0;
+                byaryName[15] = 0;
 
-                iRetVal = BlockWriteRequest(i64DestAddress, byaryTx, 0, 16);
+                iRetVal = BlockWriteRequest(i64DestAddress, byaryName, 0, 16);
                 
             }
 

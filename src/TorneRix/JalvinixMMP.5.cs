@@ -289,9 +289,8 @@ namespace Pelsarix.TorneRix
 				//	If clearing then read the cleared version or read the normal version
 				if (bClear)
 				{
-					// This read uses a 64-byte stride per module for the address and size, while
-					// the loop below decodes a 32-byte stride.
-					i32Return = BlockReadRequest(i64cMMPHighDensityDigitalReadClear + i32StartModule * 64, (i32EndModule - i32StartModule + 1) * 64, false);
+					// The read-and-clear area is 32 bytes per module, as the loop below decodes.
+					i32Return = BlockReadRequest(i64cMMPHighDensityDigitalReadClear + i32StartModule * 32, (i32EndModule - i32StartModule + 1) * 32, false);
 					if (i32Return < 0) goto ErrorHandler;
 
 					int i32Index = i32StartIndex;
@@ -999,21 +998,17 @@ namespace Pelsarix.TorneRix
 				//	First move the name into an array
 				System.Text.ASCIIEncoding	encoding = new System.Text.ASCIIEncoding();
 				byte[] byaryName = encoding.GetBytes(sPointName);
-				// The name is cut to the field length; characters past it are never sent.
-				Array.Copy(byaryName, 0, byaryTx, 0, Math.Min(byaryName.Length, i32cMinimumTimeoutMs));
+				// The name is cut to the field length; characters past it are never sent. It is
+				// staged in its own zeroed array, so the stored name is terminated; BlockWriteRequest
+				// builds its request in byaryTx.
+				byte[] byaryField = new byte[i32cMinimumTimeoutMs + 1];
+				Array.Copy(byaryName, 0, byaryField, 0, Math.Min(byaryName.Length, i32cMinimumTimeoutMs));
 
 				long i64Address = (i64cMMPPointConfiguration4096 + i32PointNumber * 8 * 24) + i64cMmpPulseConfigureLength;
 
-				//	Now clear the tx buffer from the name on
-				int iByte;
-				// The buffer is zero-filled from the end of the name through index
-				// i32cMinimumTimeoutMs so the stored name is terminated and no leftover bytes from
-				// an earlier transmit follow it.
-				for (iByte = byaryName.Length; iByte <= i32cMinimumTimeoutMs; iByte++)
-					byaryTx[iByte] = 0;
 				// One byte more than the name field is written, so the terminating zero is
 				// included even when the name fills the field.
-				i32Return = BlockWriteRequest(i64Address, byaryTx, 0, i32cMinimumTimeoutMs + 1);
+				i32Return = BlockWriteRequest(i64Address, byaryField, 0, i32cMinimumTimeoutMs + 1);
 
 			}	// lock(objlock)
 

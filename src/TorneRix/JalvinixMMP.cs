@@ -1179,21 +1179,23 @@ public partial class JalvinixMMP
                     {
                         Byte[] byaryPayload = new Byte[64];
                         Array.Copy(BitConverter.GetBytes(IPAddress.HostToNetworkOrder(i32FrameSize)), 0, byaryPayload, 0, 4);
-                        // Converts the clock speed to a divider by dividing by 20000 and rounding
-                        // up, so a nonzero speed never gives a zero divider from rounding alone.
-                        Int32 i32Temp = (Int32)Math.Ceiling(f32ClockSpeedkHz / 20000.0);
+                        // Converts the clock speed to the divider of 20,000,000 that the read
+                        // expects, rounding up, so a nonzero speed never gives a zero divider from
+                        // rounding alone; a zero speed gives a zero divider.
+                        Int32 i32Temp = (f32ClockSpeedkHz == 0) ? 0 : (Int32)Math.Ceiling(20000000.0 / f32ClockSpeedkHz);
                         Array.Copy(BitConverter.GetBytes(IPAddress.HostToNetworkOrder(i32Temp)), 0, byaryPayload, 4, 4);
                         // With a zero divider the inter-frame word is left at zero.
                         if (i32Temp != 0)
                         {
-                            // Inter-frame time in microseconds becomes a count of divider steps of
-                            // 50 ns each, rounded up.
-                            Array.Copy(BitConverter.GetBytes(IPAddress.HostToNetworkOrder((Int32)Math.Ceiling(f32InterFrameTimeUs / (i32Temp * .00000005)))), 0, byaryPayload, 8, 4);
+                            // Inter-frame time in microseconds becomes a count of steps of the
+                            // divider times 50 ns (20 a microsecond at divider 1), rounded up.
+                            Array.Copy(BitConverter.GetBytes(IPAddress.HostToNetworkOrder((Int32)Math.Ceiling(f32InterFrameTimeUs * 20.0 / i32Temp))), 0, byaryPayload, 8, 4);
                         }
                         Array.Copy(BitConverter.GetBytes(IPAddress.HostToNetworkOrder(i32MsbOffset)), 0, byaryPayload, 12, 4);
                         Array.Copy(BitConverter.GetBytes(IPAddress.HostToNetworkOrder(i32DataBits)), 0, byaryPayload, 16, 4);
                         Array.Copy(BitConverter.GetBytes(IPAddress.HostToNetworkOrder(i32ErrorBitOffset)), 0, byaryPayload, 20, 4);
-                        i32Temp = (bErrorBitLowIsError == true ? 1 : 0);
+                        // The read takes a zero word as "low is error".
+                        i32Temp = (bErrorBitLowIsError == true ? 0 : 1);
                         Array.Copy(BitConverter.GetBytes(IPAddress.HostToNetworkOrder(i32Temp)), 0, byaryPayload, JalvinixMMP.i32cMMPLowDensityDigitalBankLength, 4);
                         switch (eCoding)
                         {

@@ -636,7 +636,8 @@ namespace Pelsarix.TorneRix
                 PidData.bInputAboveHighScale = (u32bits & 0x02) != 0;
                 PidData.bOutputForced = (u32bits & 0x04) != 0;
 
-                PidData.f32SupervisoryInputToPid = NetworkBytesToSingle(byaryRx, i32Pid1Offset);
+                // WritePid stores the supervisory input at offset 56 of the slot.
+                PidData.f32SupervisoryInputToPid = NetworkBytesToSingle(byaryRx, i32SubIndex * 80 + 56);
 
                 //second batch of information from memory block 1
                 i32Status = BlockReadRequest(i64Pid2Address, i32Pid2Length, true);
