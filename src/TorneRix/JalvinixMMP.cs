@@ -1107,13 +1107,13 @@ public partial class JalvinixMMP
                             return i32Result;
                         }
                         i32FrameSize = IPAddress.NetworkToHostOrder(BitConverter.ToInt32(byaryRx, 0));
-                        // The clock is stored as a divider of 20,000,000. For example a stored 100
-                        // gives 200000. A stored zero divides to infinity, not to zero.
-                        f32ClockSpeedkHz = (Single)(20000000.0 / IPAddress.NetworkToHostOrder(BitConverter.ToInt32(byaryRx, 4)));
+                        // The clock is stored as a divider of a 20 MHz base (20,000 kHz). For example a
+                        // stored 100 gives 200 kHz. A stored zero divides to infinity, not to zero.
+                        f32ClockSpeedkHz = (Single)(20000.0 / IPAddress.NetworkToHostOrder(BitConverter.ToInt32(byaryRx, 4)));
                         // Inter-frame time is only derived when the clock value is nonzero.
                         if (f32ClockSpeedkHz != 0)
                         {
-                            f32InterFrameTimeUs = (Single)(1000000.0 * IPAddress.NetworkToHostOrder(BitConverter.ToInt32(byaryRx, 8)) / f32ClockSpeedkHz);
+                            f32InterFrameTimeUs = (Single)(1000.0 * IPAddress.NetworkToHostOrder(BitConverter.ToInt32(byaryRx, 8)) / f32ClockSpeedkHz);
                         }
                         i32MsbOffset = IPAddress.NetworkToHostOrder(BitConverter.ToInt32(byaryRx, 12));
                         i32DataBits = IPAddress.NetworkToHostOrder(BitConverter.ToInt32(byaryRx, 16));
@@ -1179,10 +1179,10 @@ public partial class JalvinixMMP
                     {
                         Byte[] byaryPayload = new Byte[64];
                         Array.Copy(BitConverter.GetBytes(IPAddress.HostToNetworkOrder(i32FrameSize)), 0, byaryPayload, 0, 4);
-                        // Converts the clock speed to the divider of 20,000,000 that the read
-                        // expects, rounding up, so a nonzero speed never gives a zero divider from
-                        // rounding alone; a zero speed gives a zero divider.
-                        Int32 i32Temp = (f32ClockSpeedkHz == 0) ? 0 : (Int32)Math.Ceiling(20000000.0 / f32ClockSpeedkHz);
+                        // Converts the clock speed in kHz to a divider of the 20 MHz base (20,000 kHz),
+                        // rounding up, so a nonzero speed never gives a zero divider from rounding
+                        // alone; a zero speed gives a zero divider.
+                        Int32 i32Temp = (f32ClockSpeedkHz == 0) ? 0 : (Int32)Math.Ceiling(20000.0 / f32ClockSpeedkHz);
                         Array.Copy(BitConverter.GetBytes(IPAddress.HostToNetworkOrder(i32Temp)), 0, byaryPayload, 4, 4);
                         // With a zero divider the inter-frame word is left at zero.
                         if (i32Temp != 0)
