@@ -266,22 +266,22 @@ namespace Pelsarix.TorneRix
 					goto ErrorHandler;
 				}
 
-				if (baryOnLatches.Length < i32StartIndex + 16)
+				if (baryOnLatches.Length < i32StartIndex + (i32EndModule - i32StartModule + 1) * 32)
 				{
 					bArgumentFault = true;
 					bCommFault = false;
 					bProtocolFault = false;
-					sFaultMessage = "Array baryOnLatches is too short. Expect " + (i32StartIndex + 16) + " but the passed table has a length of " + baryOnLatches.Length + ".";
+					sFaultMessage = "Array baryOnLatches is too short. Expect " + (i32StartIndex + (i32EndModule - i32StartModule + 1) * 32) + " but the passed table has a length of " + baryOnLatches.Length + ".";
 					LogErrorInformation();
 					goto ErrorHandler;
 				}
 
-				if (baryOffLatches.Length < i32StartIndex + 512)
+				if (baryOffLatches.Length < i32StartIndex + (i32EndModule - i32StartModule + 1) * 32)
 				{
 					bArgumentFault = true;
 					bCommFault = false;
 					bProtocolFault = false;
-					sFaultMessage = "Array baryOffLatches is too short. Expect " + (i32StartIndex + 16) + " but the passed table has a length of " + baryOffLatches.Length + ".";
+					sFaultMessage = "Array baryOffLatches is too short. Expect " + (i32StartIndex + (i32EndModule - i32StartModule + 1) * 32) + " but the passed table has a length of " + baryOffLatches.Length + ".";
 					LogErrorInformation();
 					goto ErrorHandler;
 				}

@@ -30,6 +30,7 @@ namespace TorneRix.Tests
                 // 64 bytes a module: state at +0, on latches at +8, off latches at +16.
                 Int64 i64Latch = JalvinixMMP.i64cMMPHighDensityDigitalStateLatch;
                 Assert.Equal(0, oMmp.WriteULongs(i64Latch, 3, new UInt64[] { 0x2, 0x1, 0x0 }, 0));
+                Assert.Equal(0, oMmp.WriteULongs(i64Latch + 2 * 64 + 8, 2, new UInt64[] { 0x4, 0x8 }, 0));
                 Assert.Equal(0, oMmp.WriteULongs(i64Latch + 3 * 64, 3, new UInt64[] { 0x0000010080000005, 0x42, 0x80000100 }, 0));
 
                 Boolean[] baryStates = new Boolean[513];
@@ -52,10 +53,11 @@ namespace TorneRix.Tests
                 Assert.Equal(0, oMmp.ReadOptionallyClearHighDensityDigitalLatches(false, u32aryOn, u32aryOff, 0));
                 Assert.Equal(new UInt32[] { 0x1, 0x42 }, new UInt32[] { u32aryOn[0], u32aryOn[3] });
                 Assert.Equal(0x80000100u, u32aryOff[3]);
-                Boolean[] baryOn = new Boolean[512], baryOff = new Boolean[512];
-                Assert.Equal(0, oMmp.ReadOptionallyClearHighDensityDigitalLatches(3, 3, false, baryOn, baryOff, 0));
-                Assert.Equal(Bits(512, 1, 6), baryOn);
-                Assert.Equal(Bits(512, 8, 31), baryOff);
+                // Two modules of 32 points need arrays of 64.
+                Boolean[] baryOn = new Boolean[64], baryOff = new Boolean[64];
+                Assert.Equal(0, oMmp.ReadOptionallyClearHighDensityDigitalLatches(2, 3, false, baryOn, baryOff, 0));
+                Assert.Equal(Bits(64, 2, 32 + 1, 32 + 6), baryOn);
+                Assert.Equal(Bits(64, 3, 32 + 8, 32 + 31), baryOff);
                 oMmp.Close();
             }
         }
@@ -71,11 +73,15 @@ namespace TorneRix.Tests
                 Assert.Equal(0, oMmp.WriteULongs(i64Clear + 2 * 32, 2, new UInt64[] { 0x1, 0x80000000 }, 0));
                 Assert.Equal(0, oMmp.WriteULongs(i64Clear + 3 * 32, 2, new UInt64[] { 0x10, 0x200 }, 0));
 
-                Boolean[] baryOn = new Boolean[512], baryOff = new Boolean[512];
+                Boolean[] baryOn = new Boolean[64], baryOff = new Boolean[64];
                 Assert.Equal(0, oMmp.ReadOptionallyClearHighDensityDigitalLatches(2, 3, true, baryOn, baryOff, 0));
-                Assert.Equal(Bits(512, 0, 36), baryOn);
-                Assert.Equal(Bits(512, 31, 41), baryOff);
+                Assert.Equal(Bits(64, 0, 36), baryOn);
+                Assert.Equal(Bits(64, 31, 41), baryOff);
+                Assert.Equal(-1, oMmp.ReadOptionallyClearHighDensityDigitalLatches(2, 3, true, new Boolean[63], baryOff, 0));
+                StandIn.AssertFault(oMmp, false, true, "Expect 64 but the passed table has a length of 63");
 
+                baryOn = new Boolean[512];
+                baryOff = new Boolean[512];
                 Assert.Equal(0, oMmp.ReadOptionallyClearHighDensityDigitalLatches(true, baryOn, baryOff, 0));
                 Assert.Equal(Bits(512, 64, 100), baryOn);
                 Assert.Equal(Bits(512, 95, 105), baryOff);
