@@ -1282,16 +1282,7 @@ namespace Pelsarix
                     }
                     if (oUdp != null)
                     {
-                        // Shutdown throws on an unconnected UDP socket off Windows; the socket is
-                        // closed all the same.
-                        try
-                        {
-                            oUdp.Close();
-                        }
-                        catch (SocketException)
-                        {
-                            oUdp.m_ClientSocket.Close();
-                        }
+                        oUdp.Close();
                         oUdp = null;
                     }
                     if (serialost != null)

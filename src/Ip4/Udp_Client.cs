@@ -74,7 +74,11 @@ namespace Pelsarix.Ip4
                 return;
             }
 
-            m_ClientSocket.Shutdown(SocketShutdown.Both);
+            // Shutdown throws on a socket that is not connected, the normal state here.
+            if (m_ClientSocket.Connected == true)
+            {
+                m_ClientSocket.Shutdown(SocketShutdown.Both);
+            }
             m_ClientSocket.Close();
             m_ClientSocket = null;
         }

@@ -73,7 +73,11 @@ namespace Pelsarix.Ip4
             // The socket is set back to null so a later Open can create a new one.
             if (server != null)
             {
-                server.Shutdown(SocketShutdown.Both);
+                // Shutdown throws on a bound but unconnected socket, so it is only done when connected.
+                if (server.Connected == true)
+                {
+                    server.Shutdown(SocketShutdown.Both);
+                }
                 server.Close();
                 server = null;
             }

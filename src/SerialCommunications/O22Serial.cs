@@ -538,9 +538,9 @@ namespace Pelsarix.SerialCommunications {
                 
                 }
 
-                // This reads every byte now waiting, which may be more than the payload length.
-                // The result is returned as the length, and reading past the buffer's size makes
-                // Read throw, which ends in -1.
+                // Only the announced payload is read, so bytes of a following frame stay waiting.
+                // A payload past the buffer's size makes Read throw, which ends in -1.
+                i32ReceiveLength = i16PayloadLength;
                 this.port.Read(byaryRx, 5, i32ReceiveLength);
 
                 if (byaryRx[0] != (int)eOstType) {

@@ -1655,6 +1655,11 @@ namespace Pelsarix.TorneRix
                         // the character count. Any character outside ASCII is replaced by the
                         // encoder's substitute byte.
                         byaryCurrentRawStringElementInit = System.Text.Encoding.ASCII.GetBytes(strary[i32PosStrAry]);
+                        // A string longer than the slot is cut to the slot's 128 bytes.
+                        if (byaryCurrentRawStringElementInit.Length > i32cMmpPid2BlockSize)
+                        {
+                            System.Array.Resize(ref byaryCurrentRawStringElementInit, i32cMmpPid2BlockSize);
+                        }
                         System.Array.Copy(
                                     byaryCurrentRawStringElementInit,
                                     0,

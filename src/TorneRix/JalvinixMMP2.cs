@@ -631,6 +631,8 @@ namespace Pelsarix.TorneRix
                 i32Pid1Offset += 20;
 
                 PidData.u32ScanCounter = (UInt32)NetworkBytesToInt32(byaryRx, i32Pid1Offset);
+                i32Pid1Offset += sizeof(UInt32);
+
                 UInt32 u32bits = (UInt32)NetworkBytesToInt32(byaryRx, i32Pid1Offset);
                 PidData.bInputBelowLowScale = (u32bits & 0x01) != 0;
                 PidData.bInputAboveHighScale = (u32bits & 0x02) != 0;

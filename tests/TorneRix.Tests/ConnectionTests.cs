@@ -1,6 +1,8 @@
 using System;
 using System.IO;
+using System.Threading.Tasks;
 using BrainStandIn;
+using Pelsarix.Crc;
 using Pelsarix.TorneRix;
 using Xunit;
 
@@ -43,6 +45,46 @@ namespace TorneRix.Tests
                     UInt64[] u64aryRead = new UInt64[1];
                     Assert.Equal(0, oMmp.ReadULongs(JalvinixMMP.i64cMMPI64Scratchpad0, 1, u64aryRead, 0));
                     Assert.Equal(0x0102030405060708ul, u64aryRead[0]);
+                    Assert.Equal(0, oMmp.Close());
+                }
+                finally
+                {
+                    oSocat.Kill();
+                }
+            }
+        }
+
+        [Fact]
+        public void SerialLateReplyArrivingWithTheAnswerIsSkipped()
+        {
+            String sDirectory = Directory.CreateTempSubdirectory().FullName;
+            using (System.Diagnostics.Process oSocat = StandIn.PtyPair(sDirectory + "/brain", sDirectory + "/library"))
+            using (FileStream oBrainEnd = new FileStream(sDirectory + "/brain", FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite, 1))
+            {
+                try
+                {
+                    JalvinixMMP oMmp = new JalvinixMMP();
+                    Assert.Equal(0, oMmp.OpenSerial(sDirectory + "/library", 115200, 3, 2000, 0));
+                    Task<Int32> oWrite = Task.Run(() => oMmp.WriteInts(JalvinixMMP.i64cMMPI32Scratchpad0, 1, new Int32[] { 5 }, 0));
+                    Byte[] byaryRequest = new Byte[6 + 16 + 4];
+                    oBrainEnd.ReadExactly(byaryRequest, 0, byaryRequest.Length);
+                    // A late reply to an earlier request and the answer arrive in one write.
+                    Byte[] byaryReplies = new Byte[2 * 17];
+                    for (Int32 i32Frame = 0; i32Frame < 2; i32Frame++)
+                    {
+                        Int32 i32Start = i32Frame * 17;
+                        byaryReplies[i32Start] = 2;
+                        byaryReplies[i32Start + 4] = 12;
+                        byaryReplies[i32Start + 7] = (Byte)(i32Frame == 0 ? byaryRequest[8] ^ 0x04 : byaryRequest[8]);
+                        byaryReplies[i32Start + 8] = 0x20;
+                        ushort u16Crc = 0;
+                        new Crc(Crc.eCrcMethod.Crc16Reverse).GenerateCrc(byaryReplies, i32Start, 17, ref u16Crc);
+                        byaryReplies[i32Start + 1] = (Byte)(u16Crc >> 8);
+                        byaryReplies[i32Start + 2] = (Byte)u16Crc;
+                    }
+                    oBrainEnd.Write(byaryReplies, 0, byaryReplies.Length);
+                    oBrainEnd.Flush();
+                    Assert.Equal(0, oWrite.Result);
                     Assert.Equal(0, oMmp.Close());
                 }
                 finally

@@ -27,11 +27,16 @@ namespace TorneRix.Tests
                 Assert.Equal(0, oMmp.WritePid(9, oWritten, JalvinixMMP.ePidWriteOptions.InitializeAll));
                 Assert.Equal(0, oMmp.WritePid(9, oWritten, JalvinixMMP.ePidWriteOptions.SupervisorPidInput));
                 Assert.Equal(0, oMmp.WriteSingles(JalvinixMMP.i64cMmpPid1Base + 9 * 80, 1, new float[] { -0.5f }, 0));
+                Assert.Equal(0, oMmp.WriteInts(JalvinixMMP.i64cMmpPid1Base + 9 * 80 + 36, 2, new Int32[] { 1, 6 }, 0));
                 Assert.Equal(0, oMmp.WriteInts(JalvinixMMP.i64cMmpPidQuantityAddress, 1, new Int32[] { 96 }, 0));
 
                 Assert.Equal(0, oMmp.ReadPid(9, out JalvinixMMP.stPid oRead));
                 Assert.Equal(-0.5f, oRead.f32Error);
                 Assert.Equal(42.5f, oRead.f32SupervisoryInputToPid);
+                // The status bits follow the scan counter.
+                Assert.Equal(1u, oRead.u32ScanCounter);
+                Assert.False(oRead.bInputBelowLowScale);
+                Assert.True(oRead.bInputAboveHighScale && oRead.bOutputForced);
                 Assert.Equal(1.5f, oRead.f32ProcessVariableOrInput);
                 Assert.Equal(2.5f, oRead.f32Setpoint);
                 Assert.Equal(0.75f, oRead.f32GainParameter);

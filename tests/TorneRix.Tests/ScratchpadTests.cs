@@ -104,6 +104,10 @@ namespace TorneRix.Tests
                 Assert.Equal(0, oMmp.ScratchpadStringRead(saryRead, 1, 5, 6));
                 Assert.Equal(saryWrite, saryRead);
                 Assert.Equal(new Byte[] { 0, 4, (Byte)'l', (Byte)'a', (Byte)'s', (Byte)'t', 0 }, oBrain.Read(i64cMMPStringAddressBase + 10 * 130, 7));
+                // A string longer than the 128-byte slot is cut to the slot.
+                Assert.Equal(0, oMmp.ScratchpadStringWrite(new String[] { new String('y', 200) }, 0, 1, 0));
+                Assert.Equal(0, oMmp.ScratchpadStringRead(saryRead, 0, 1, 0));
+                Assert.Equal(new String('y', 128), saryRead[0]);
 
                 Assert.Equal(-1, oMmp.ScratchpadStringWrite(new String[1], 0, 0, 64));
                 StandIn.AssertFault(oMmp, false, true, "0-63");
