@@ -44,8 +44,8 @@ namespace Pelsarix.Linearization
                 {
                     bSet = false;
                 }
+                return bSet;
             }
-            return bSet;
         }
 
         /// <summary>

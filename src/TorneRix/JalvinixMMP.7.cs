@@ -1026,7 +1026,7 @@ namespace Pelsarix.TorneRix
                 }
                 //Always successful logging is not required as well as not always having rights to create something 
                 //in the registry.
-                EventLog myLog = new EventLog("Application");
+                using EventLog myLog = new EventLog("Application");
 
                 //Make the message that will be sent to the event viewer.
                 String logMessage = "[DLL Version" + sAssembly + "]" + sThisHostname + ":" + i32ThisHostJalvinixMmpPort.ToString() + ";";
@@ -1069,7 +1069,7 @@ namespace Pelsarix.TorneRix
                 }
                 //Always successful logging is not required as well as not always having rights to create something 
                 //in the registry.
-                EventLog myLog = new EventLog("Application");
+                using EventLog myLog = new EventLog("Application");
 
                 //Make the message that will be sent to the event viewer.
                 String logMessage = "[DLL Version " + sAssembly + "]" + sThisHostname + ":" + i32ThisHostJalvinixMmpPort.ToString() + ";"

@@ -235,10 +235,11 @@ public partial class JalvinixMMP
                 i32TransactionCode = (i32Header >> 4) & 0x0F;
                 Int32 i32Status = IPAddress.NetworkToHostOrder(BitConverter.ToInt32(byaryRx, 4));
                 Int32 i32ResponseCode = (i32Status >> 12) & 0x0F;
-                // A nonzero response code means the target rejected the write. It is kept for
+                // A nonzero response code with the matching sequence id means the target rejected
+                // the write; a late rejection of an earlier request is skipped below. It is kept for
                 // LastJalvinixMmpProtocolResultCode and -10 is returned without touching the fault
                 // flags or log.
-                if (i32ResponseCode != 0)
+                if (i32ResponseCode != 0 && i32ResponseSequenceId == JalvinixMmpSequenceId)
                 {
                     i32JalvinixMmpProtocolResultCode = i32ResponseCode;
                     return -10;
@@ -447,7 +448,7 @@ public partial class JalvinixMMP
                 Int32 i32Status = IPAddress.NetworkToHostOrder(BitConverter.ToInt32(byaryRx, 4));
                 Int32 i32ResponseCode = (i32Status >> 12) & 0x0F;
                 i32ResponseLength = (IPAddress.NetworkToHostOrder(BitConverter.ToInt32(byaryRx, 12)) >> 16) & 0xFFFF;
-                if (i32ResponseCode != 0)
+                if (i32ResponseCode != 0 && i32ResponseSequenceId == JalvinixMmpSequenceId)
                 {
                     i32JalvinixMmpProtocolResultCode = i32ResponseCode;
                     return -10;
@@ -686,14 +687,13 @@ public partial class JalvinixMMP
                 {
                     Encoding oEncoder = Encoding.ASCII;
                     // The clock is read as 23 ASCII bytes, one more than the 22 characters
-                    // written, so the returned string can end with whatever byte the target stores
-                    // there.
+                    // written; only the 22 characters of the format are returned.
                     i32Result = BlockReadRequest(JalvinixMMP.i64cMMPDateTimeAddress, 23, false);
                     if (i32Result < 0)
                     {
                         return i32Result;   // Return early because error.
                     }
-                    sDateTime = oEncoder.GetString(byaryRx, 0, 23);
+                    sDateTime = oEncoder.GetString(byaryRx, 0, 22);
                 }
                 else
                 {

@@ -34,21 +34,20 @@ namespace TorneRix.Tests
         }
 
         [Fact]
-        public void DateTimeRoundTripsWithTheExtraTwentyThirdByte()
+        public void DateTimeRoundTripsInTheTwentyTwoCharacterFormat()
         {
             using (Brain oBrain = StandIn.Start())
             {
                 JalvinixMMP oMmp = StandIn.Open(oBrain);
                 Assert.Equal(0, oMmp.WriteDateTime("2024-02-29 13:45:07.00"));
                 Assert.Equal(0, oMmp.ReadDateTime(out String sDateTime));
-                // The read takes 23 bytes; the stand-in holds 0 after the 22 written.
-                Assert.Equal("2024-02-29 13:45:07.00\0", sDateTime);
+                Assert.Equal("2024-02-29 13:45:07.00", sDateTime);
 
                 DateTime dtmBefore = DateTime.Now.AddSeconds(-1);
                 Assert.Equal(0, oMmp.WriteLocalDateTime());
                 DateTime dtmAfter = DateTime.Now.AddSeconds(1);
                 Assert.Equal(0, oMmp.ReadDateTime(out sDateTime));
-                DateTime dtmRead = DateTime.ParseExact(sDateTime.Substring(0, 22), "yyyy-MM-dd HH:mm:ss.00", CultureInfo.InvariantCulture);
+                DateTime dtmRead = DateTime.ParseExact(sDateTime, "yyyy-MM-dd HH:mm:ss.00", CultureInfo.InvariantCulture);
                 Assert.InRange(dtmRead, dtmBefore, dtmAfter);
                 oMmp.Close();
             }
