@@ -183,7 +183,7 @@ namespace Pelsarix.Crc
                      // i32Index & 0xff = low byte
                      // i32Index = low byte with the next byte
                      // u16Crc >> 8 = remove low byte 	
-                     i32Index = (int)(u16Crc ^ byaryData[i32Counter + i32StartOffset]);
+                     i32Index = u16Crc ^ byaryData[i32Counter + i32StartOffset];
                      // The stored CRC's low byte is folded with the data byte to pick the table
                      // entry, and the rest shifts down; the mask keeps the index within 0..255.
                      u16Crc = (UInt16)((u16Crc >> 8) ^ u16aryHash[i32Index & 0xff]);
@@ -200,7 +200,7 @@ namespace Pelsarix.Crc
                      // u16Crc >> 8 = high byte
                      // i32Index = high byte with the next byte
                      // u16Crc << 8 = remove high byte
-                     i32Index = (int)((u16Crc >> 8) ^ byaryData[i32Counter + i32StartOffset]);
+                     i32Index = (u16Crc >> 8) ^ byaryData[i32Counter + i32StartOffset];
                      // After the left shift the high byte leaves through the UInt16 cast; no mask
                      // is needed on the index because u16Crc >> 8 is at most 0xFF, and the XOR
                      // with a byte keeps it below 256.

@@ -30,9 +30,9 @@ namespace Pelsarix.Ip4
             {
                 CurrentEndPoint = new IPEndPoint(IPAddress.Parse(sHost), i32Port);
             }
-            catch (System.Exception generatedExceptionName)
+            catch (System.Exception exc)
             {
-                sError = generatedExceptionName.ToString();
+                sError = exc.ToString();
 
                 return -1;
             }
@@ -48,9 +48,9 @@ namespace Pelsarix.Ip4
             {
                 CurrentEndPoint = new IPEndPoint(IPAddress.Parse(sHost), i32Port);
             }
-            catch (System.Exception generatedExceptionName)
+            catch (System.Exception exc)
             {
-                sError = generatedExceptionName.ToString();
+                sError = exc.ToString();
 
                 return -1;
             }
@@ -137,9 +137,9 @@ namespace Pelsarix.Ip4
                             return i32Value;
                         }
                     }
-                    catch (System.Exception generatedExceptionName)
+                    catch (System.Exception exc)
                     {
-                        sError = generatedExceptionName.Message;
+                        sError = exc.Message;
                         return -1;
                     }
                 }
@@ -197,9 +197,9 @@ namespace Pelsarix.Ip4
                         }
                     }
 
-                    catch (System.Exception generatedExceptionName)
+                    catch (System.Exception exc)
                     {
-                        sError = generatedExceptionName.Message;
+                        sError = exc.Message;
                         return -1;
                     }
                 }
@@ -219,9 +219,9 @@ namespace Pelsarix.Ip4
                 // The byte count is not returned; success is 0 and failure -1.
                 m_ClientSocket.SendTo(byary, i32Tx_Length, SocketFlags.None, CurrentEndPoint);
             }
-            catch (System.Exception generatedExceptionName)
+            catch (System.Exception exc)
             {
-                sError = generatedExceptionName.Message;
+                sError = exc.Message;
                 return -1;
             }
             return 0;

@@ -34,9 +34,7 @@ namespace Pelsarix.SerialCommunications {
            
             // The 10 bits are one start, eight data and one stop bit; at 9600 baud this gives 10 /
             // 9600 = 0.00104 s. A baud rate of zero would divide by zero.
-            double dResult;
-            dResult = (((double)(10.0 / (double)i32BaudRate)));
-            return dResult;
+            return (10.0 / (double)i32BaudRate);
         }
 
 
@@ -251,37 +249,37 @@ namespace Pelsarix.SerialCommunications {
             // Six header bytes come before the payload: destination id, protocol type, a two-byte
             // CRC and a two-byte length.
             var i32BufferLength = i32TransmitLength + 6;
-            var write = new byte[i32BufferLength];
+            var byaryFrame = new byte[i32BufferLength];
             // Negative lengths are rejected only after the array is sized. A length of zero still
             // allocates the six-byte header but sends nothing.
             if (i32TransmitLength <= 0)
             {
                 return (false);
             }
-            if (i32TransmitLength > (int)byaryTx.Length)
+            if (i32TransmitLength > byaryTx.Length)
             {
                 // If the length is clamped here, the buffer keeps its larger size, and the unused
                 // tail stays zero but is still covered by the CRC and sent.
                 i32TransmitLength = byaryTx.Length;
             }    
-            write[0] = byDestId;
-            write[1] = (byte)eOstType;
+            byaryFrame[0] = byDestId;
+            byaryFrame[1] = (byte)eOstType;
             // The CRC bytes must be zero while the CRC is computed, since the receiver zeroes the
             // same positions before it checks.
-            write[2] = 0;
-            write[3] = 0;
-            write[4] = (byte)((i32TransmitLength >> 8) & 0xff);
-            write[5] = (byte)((i32TransmitLength >> 0) & 0xff);
-            Array.Copy(byaryTx, 0, write, 6, i32TransmitLength);
+            byaryFrame[2] = 0;
+            byaryFrame[3] = 0;
+            byaryFrame[4] = (byte)((i32TransmitLength >> 8) & 0xff);
+            byaryFrame[5] = (byte)((i32TransmitLength >> 0) & 0xff);
+            Array.Copy(byaryTx, 0, byaryFrame, 6, i32TransmitLength);
 
             var oCrc = new Pelsarix.Crc.Crc(Crc.Crc.eCrcMethod.Crc16Reverse);
             ushort u16Result = 0;
             // The CRC spans the whole buffer, header included. The result is stored high byte
             // first.
-            oCrc.GenerateCrc(write, 0, i32BufferLength, ref u16Result);
-            write[2] = (byte)((u16Result >> 8) & 0xff);
-            write[3] = (byte)((u16Result >> 0) & 0xff);
-            return SendNinthBit(write, i32BufferLength);
+            oCrc.GenerateCrc(byaryFrame, 0, i32BufferLength, ref u16Result);
+            byaryFrame[2] = (byte)((u16Result >> 8) & 0xff);
+            byaryFrame[3] = (byte)((u16Result >> 0) & 0xff);
+            return SendNinthBit(byaryFrame, i32BufferLength);
             
 
         }
@@ -298,7 +296,7 @@ namespace Pelsarix.SerialCommunications {
             {
                 return (false);
             }
-            if (i32TransmitLength > (int)byaryTx.Length)
+            if (i32TransmitLength > byaryTx.Length)
             {
                 i32TransmitLength = byaryTx.Length;
             }
@@ -321,10 +319,10 @@ namespace Pelsarix.SerialCommunications {
                         // This is the tick count for i32TransmitLength bytes. For example, 20
                         // bytes at 115200 baud take 20 * 0.0000868 s, which is about 1.7 ms in
                         // ticks.
-                        var expectedReadTime = (long)((double)Stopwatch.Frequency * i32TransmitLength * AnticipatedByteTimeSeconds(port.BaudRate));
+                        var i64TransmitTicks = (long)((double)Stopwatch.Frequency * i32TransmitLength * AnticipatedByteTimeSeconds(port.BaudRate));
                         oStopWatch.Reset();
                         oStopWatch.Start();
-                        while (oStopWatch.ElapsedTicks < expectedReadTime)
+                        while (oStopWatch.ElapsedTicks < i64TransmitTicks)
                         {
                             Thread.Sleep(0);
                         }
@@ -349,14 +347,14 @@ namespace Pelsarix.SerialCommunications {
                 // This waits roughly until the frame has been transmitted before returning, so the
                 // caller does not start reading early. For example, 26 bytes at 9600 baud give
                 // 1000 * 260 / 9600, about 27 ms.
-                double i32OstDelay = 1000 * ((double)i32TransmitLength * 10) / (double)this.port.BaudRate;
-                if (i32OstDelay < 1)
+                double dOstDelay = 1000 * ((double)i32TransmitLength * 10) / (double)this.port.BaudRate;
+                if (dOstDelay < 1)
                 {
                     Thread.Sleep(0);
                 }
                 else
                 {
-                    Thread.Sleep((int)i32OstDelay);
+                    Thread.Sleep((int)dOstDelay);
                 }
                 return (true);
 
@@ -390,7 +388,7 @@ namespace Pelsarix.SerialCommunications {
             {
                 return (false);
             }
-            if (i32TransmitLength > (int)byaryTx.Length)
+            if (i32TransmitLength > byaryTx.Length)
             {
                 i32TransmitLength = byaryTx.Length;
             }
@@ -402,14 +400,14 @@ namespace Pelsarix.SerialCommunications {
                 this.port.Write(byaryTx, 0, i32TransmitLength);
                 Thread.Sleep(0);
 
-                double i32OstDelay = 1000 * ((double)i32TransmitLength * 10) / (double)this.port.BaudRate;
-                if (i32OstDelay < 1)
+                double dOstDelay = 1000 * ((double)i32TransmitLength * 10) / (double)this.port.BaudRate;
+                if (dOstDelay < 1)
                 {
                     Thread.Sleep(0);
                 }
                 else
                 {
-                    Thread.Sleep((int)i32OstDelay);
+                    Thread.Sleep((int)dOstDelay);
                 }
                 return (true);
                 
@@ -486,7 +484,7 @@ namespace Pelsarix.SerialCommunications {
                 
             try
             {
-                UInt16 i16Crc = 0;
+                UInt16 u16Crc = 0;
 
                 // Clear out our receive buffer
                 for (int i = 0; i < byaryRx.Length; i++) byaryRx[i] = 0xff;
@@ -521,17 +519,17 @@ namespace Pelsarix.SerialCommunications {
 
                 // The payload length is read high byte first. The wait below uses the same
                 // stopwatch, so the timeout covers header and payload together.
-                UInt16 i16PayloadLength = (UInt16)((byaryRx[3] << 8) | (byaryRx[4] << 0));
+                UInt16 u16PayloadLength = (UInt16)((byaryRx[3] << 8) | (byaryRx[4] << 0));
 
                 for (; ; ) {
 
                     i32ReceiveLength = this.port.BytesToRead;
-                    if (i32ReceiveLength >= i16PayloadLength ) {
+                    if (i32ReceiveLength >= u16PayloadLength ) {
                         break;
                     }
                     if (oStopWatch.ElapsedMilliseconds >= i32TimeoutMs) {
                         EmptyReceiveBuffer();
-                        this.sExceptionMessage = "Timeout waiting for payload; " + i32ReceiveLength.ToString() + " bytes received of an expected " + i16PayloadLength.ToString() + " bytes expected."; 
+                        this.sExceptionMessage = "Timeout waiting for payload; " + i32ReceiveLength.ToString() + " bytes received of an expected " + u16PayloadLength.ToString() + " bytes expected."; 
                         return 0;
                     }
                     Thread.Sleep(1);
@@ -540,7 +538,7 @@ namespace Pelsarix.SerialCommunications {
 
                 // Only the announced payload is read, so bytes of a following frame stay waiting.
                 // A payload past the buffer's size makes Read throw, which ends in -1.
-                i32ReceiveLength = i16PayloadLength;
+                i32ReceiveLength = u16PayloadLength;
                 this.port.Read(byaryRx, 5, i32ReceiveLength);
 
                 if (byaryRx[0] != (int)eOstType) {
@@ -552,15 +550,15 @@ namespace Pelsarix.SerialCommunications {
                 // doc page 133
                 // Zero out the Preamble check-sum while we compute the check-sum for the given bytes received
                 // Be sure we are updating byaryRx[] since we exit with byaryRx[].
-                i16Crc = (UInt16)((byaryRx[1] << 8) | (byaryRx[2] << 0));
+                u16Crc = (UInt16)((byaryRx[1] << 8) | (byaryRx[2] << 0));
                 byaryRx[1] = 0;
                 byaryRx[2] = 0;
 
                 var oCrc = new Crc.Crc(Crc.Crc.eCrcMethod.Crc16Reverse);
                 UInt16 computedCrc = 0;
-                oCrc.GenerateCrc(byaryRx, 0, i16PayloadLength + 5, ref computedCrc);
+                oCrc.GenerateCrc(byaryRx, 0, u16PayloadLength + 5, ref computedCrc);
 
-                if( computedCrc != i16Crc)
+                if( computedCrc != u16Crc)
                 {
                     this.sExceptionMessage = "Invalid CRC";
                     return -2; //Hard failure, not an environmental timeout
@@ -601,7 +599,7 @@ namespace Pelsarix.SerialCommunications {
             var oStopWatch = new Stopwatch();
             bool bBufferExhasted = false;
             bool bTimeout = false;
-            bool bFirstByte= false;
+            bool bMessageComplete= false;
             i64ElapsedTicks = 0;
             if (this.port == null)
             {
@@ -615,7 +613,7 @@ namespace Pelsarix.SerialCommunications {
                 oStopWatch.Start();
                 // The loop exits once byte 0 plus one bytes have arrived; byte 0 counts the bytes
                 // after itself. For example, if byte 0 is 3, the message is 4 bytes.
-                while(!bBufferExhasted && !bTimeout && !bFirstByte)
+                while(!bBufferExhasted && !bTimeout && !bMessageComplete)
                 {
                     int i32Available = Available;
                     if (i32Available > 0)
@@ -634,7 +632,7 @@ namespace Pelsarix.SerialCommunications {
                             ++i32BytesRx;
                             if (i32BytesRx == byaryRx[0] + 1)
                             {
-                                bFirstByte = true;
+                                bMessageComplete = true;
                                 i64ElapsedTicks = oStopWatch.ElapsedTicks;
                                 break;
                             }

@@ -211,7 +211,7 @@ namespace Pelsarix.StreamsHelper {
                 return (false);
             }
                 i16SequenceId = (Int16)(IPAddress.NetworkToHostOrder(BitConverter.ToInt16(byary, 2)) & 0xf);
-            i32ExpectedMmpAddress = (Int32)IPAddress.NetworkToHostOrder(BitConverter.ToInt32(byary, 4));
+            i32ExpectedMmpAddress = IPAddress.NetworkToHostOrder(BitConverter.ToInt32(byary, 4));
             // The array is created only after validation, so a failed call returns f32aryValues as
             // null. The uint32 variant instead returns a zero-filled array.
             f32aryValues = new float[Math.Max(0, i32ExpectedSingles)];
@@ -246,7 +246,7 @@ namespace Pelsarix.StreamsHelper {
                 {
                     // The same message object and buffer are reused for every datagram. Handlers
                     // must call Get, which copies the data, before returning.
-                    message.Set((EndPoint)RemoteEP, byary, i32Rx_Length);
+                    message.Set(RemoteEP, byary, i32Rx_Length);
                     MessageHandler(message);
                 }
             }
