@@ -68,7 +68,7 @@ namespace TorneRix.Tests
                 JalvinixMMP oMmp = StandIn.Open(oBrain);
                 Assert.Equal(-1, oMmp.WriteAnalogState64(-1, JalvinixMMP.AnalogWriteOptions.Counts, 1f));
                 StandIn.AssertFault(oMmp, false, true, "0 to 63");
-                // These two flag the range error as a comm fault (GAPS.md section 5).
+                // These two flag the range error as a comm fault.
                 Assert.Equal(-1, oMmp.ReadAnalogState64(64, out float _));
                 StandIn.AssertFault(oMmp, true, false, "0 to 63");
                 Assert.Equal(-1, oMmp.ReadOptionallyClearAnalogMaxMin64(64, false, out float _, out float _));

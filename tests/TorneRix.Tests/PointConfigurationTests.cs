@@ -96,7 +96,7 @@ namespace TorneRix.Tests
                 Assert.Equal(new Object[] { 11, 0, 0x41, true, false, sLongName.Substring(0, 51) },
                     new Object[] { i32Module, i32Type, i32Feature, bWdEnabled, bWdValue, sName });
 
-                // The name field is 51 bytes (i32cMinimumTimeoutMs) at record offset 48, then a zero.
+                // The name field is 51 bytes at record offset 48, then a zero.
                 Assert.Equal(0, oMmp.WritePointName4096(10, sLongName));
                 Assert.Equal(0, oMmp.ReadPointName4096(10, out sName));
                 Assert.Equal(sLongName.Substring(0, 51), sName);
