@@ -437,19 +437,19 @@ namespace Pelsarix.TorneRix
 				// Four 1024-byte reads cover all counters; each holds four 256-byte groups of 32
 				// four-byte counters, giving 4 * 4 * 32 = 512 counters stored in order from
 				// i32StartIndex.
-				for (long iAddress = 0; iAddress < 4; iAddress++)
+				for (long i64Block = 0; i64Block < 4; i64Block++)
 				{
 					if (bClear == true)
 					{
 						// With bClear set, each block's counters are read from the clearing area,
 						// so each of the four reads clears its own part; a failure midway leaves
 						// later blocks uncleared.
-						i32Return = BlockReadRequest(i64cMMPHighDensityDigitalCountersClear + iAddress * 1024, 1024, false);
+						i32Return = BlockReadRequest(i64cMMPHighDensityDigitalCountersClear + i64Block * 1024, 1024, false);
 						if (i32Return < 0) goto ErrorHandler;
 					}
 					else
 					{
-						i32Return = BlockReadRequest(i64cMMPHighDensityDigitalCounters + iAddress * 1024, 1024, false);
+						i32Return = BlockReadRequest(i64cMMPHighDensityDigitalCounters + i64Block * 1024, 1024, false);
 						if (i32Return < 0) goto ErrorHandler;
 					}	// else not clearing
 
@@ -600,13 +600,13 @@ namespace Pelsarix.TorneRix
 				{
 					//	Build the data payload
 					UInt64 u64ModuleValue = 0;
-					int i32BitValue;
-					for (i32BitValue = 0; i32BitValue < 32; i32BitValue++)
+					int i32BitNumber;
+					for (i32BitNumber = 0; i32BitNumber < 32; i32BitNumber++)
 					{
 						// Points are packed low bit first: baryStates[i32Index] for the first
 						// point of a module becomes bit 0, so 32 points fill the low half of the
 						// 64-bit value.
-						u64ModuleValue |= ((UInt64) (baryStates[i32Index] == true ? 1 : 0)) << i32BitValue;
+						u64ModuleValue |= ((UInt64) (baryStates[i32Index] == true ? 1 : 0)) << i32BitNumber;
 						i32Index += 1;
 					}	// for each channel
 
@@ -944,19 +944,18 @@ namespace Pelsarix.TorneRix
 				}
 
 				// Each point's configuration record is 8 * 24 = 192 bytes and the name sits at
-				// i64cMmpPulseConfigureLength within it; for example point 10 is read at
-				// i64cMMPPointConfiguration4096 + 1920 + i64cMmpPulseConfigureLength.
-				long i64Address = (i64cMMPPointConfiguration4096 + i32PointNumber * 8 * 24) + i64cMmpPulseConfigureLength;
-				// i32cMinimumTimeoutMs is used here as the byte count of the name field, not as a
-				// time.
-				i32Return = BlockReadRequest(i64Address, i32cMinimumTimeoutMs, true);
+				// offset 48 within it; for example point 10 is read at
+				// i64cMMPPointConfiguration4096 + 1920 + 48.
+				long i64Address = (i64cMMPPointConfiguration4096 + i32PointNumber * 8 * 24) + 48;
+				// The name field is 51 bytes.
+				i32Return = BlockReadRequest(i64Address, 51, true);
 				if (i32Return < 0) goto ErrorHandler;
 
 				//	Only allow the characters to the ascii NULL character
 				int		iIndex;
 				// The name ends at the first zero byte; if none appears within the field, the
 				// whole field is taken as the name.
-				for (iIndex = 0; iIndex < i32cMinimumTimeoutMs; iIndex++)
+				for (iIndex = 0; iIndex < 51; iIndex++)
 					if (byaryRx[iIndex] == 0)
 						break;
 				sPointName = System.Text.Encoding.ASCII.GetString(byaryRx, 0, iIndex);
@@ -1001,14 +1000,14 @@ namespace Pelsarix.TorneRix
 				// The name is cut to the field length; characters past it are never sent. It is
 				// staged in its own zeroed array, so the stored name is terminated; BlockWriteRequest
 				// builds its request in byaryTx.
-				byte[] byaryField = new byte[i32cMinimumTimeoutMs + 1];
-				Array.Copy(byaryName, 0, byaryField, 0, Math.Min(byaryName.Length, i32cMinimumTimeoutMs));
+				byte[] byaryField = new byte[51 + 1];
+				Array.Copy(byaryName, 0, byaryField, 0, Math.Min(byaryName.Length, 51));
 
-				long i64Address = (i64cMMPPointConfiguration4096 + i32PointNumber * 8 * 24) + i64cMmpPulseConfigureLength;
+				long i64Address = (i64cMMPPointConfiguration4096 + i32PointNumber * 8 * 24) + 48;
 
 				// One byte more than the name field is written, so the terminating zero is
 				// included even when the name fills the field.
-				i32Return = BlockWriteRequest(i64Address, byaryField, 0, i32cMinimumTimeoutMs + 1);
+				i32Return = BlockWriteRequest(i64Address, byaryField, 0, 51 + 1);
 
 			}	// lock(objlock)
 
@@ -1049,9 +1048,9 @@ namespace Pelsarix.TorneRix
 				i32Return = BlockReadRequest(i64cMMPAnalogEus512, 1024, true);
 				if (i32Return < 0) goto ErrorHandler;
 
-				int		i32Access = 0;
+				int		i32Offset = 0;
 				int		i32Index = i32StartIndex;
-				for (int	iFocus = 0; iFocus < 8; iFocus++)
+				for (int	iPage = 0; iPage < 8; iPage++)
 				{
 					for (int iPoint = 0; iPoint < 32; iPoint++)
 					{
@@ -1059,15 +1058,15 @@ namespace Pelsarix.TorneRix
 						// reinterpreted as a float, so the float bits are never byte-swapped as a
 						// float.
 						f32aryValues[i32Index] = BitConverter.ToSingle(BitConverter.GetBytes(
-											IPAddress.NetworkToHostOrder(BitConverter.ToInt32(byaryRx, i32Access))), 0);
+											IPAddress.NetworkToHostOrder(BitConverter.ToInt32(byaryRx, i32Offset))), 0);
 						i32Index += 1;
 						// Each analog value is a 4-byte float, so a 1024-byte read holds 256
 						// values; two reads cover all 512, and i32Index continues across both so
 						// the second block fills elements 256 through 511.
-						i32Access += 4;
+						i32Offset += 4;
 					}
 
-				}	// For each focus point
+				}	// For each page
 
 
 				//	Now pull the second 8 pages of 32 points
@@ -1075,15 +1074,15 @@ namespace Pelsarix.TorneRix
 				if (i32Return < 0) goto ErrorHandler;
 
 				//	Start back at the beginning
-				i32Access = 0;
-				for (int	iFocus = 8; iFocus < 16; iFocus++)
+				i32Offset = 0;
+				for (int	iPage = 8; iPage < 16; iPage++)
 				{
 					for (int iPoint = 0; iPoint < 32; iPoint++)
 					{
 						f32aryValues[i32Index] = BitConverter.ToSingle(BitConverter.GetBytes(
-										IPAddress.NetworkToHostOrder(BitConverter.ToInt32(byaryRx, i32Access))), 0);
+										IPAddress.NetworkToHostOrder(BitConverter.ToInt32(byaryRx, i32Offset))), 0);
 						i32Index += 1;
-						i32Access += 4;
+						i32Offset += 4;
 					}	// Each Point
 				}	// Each Group
 			} // lock(objLock)

@@ -122,7 +122,7 @@ namespace Pelsarix.TorneRix
                 // Each point owns 64 bytes from this base. Point 2, for example, starts at
                 // 0xFFFFF0B00000 + 128.
                 long i64SubStart = 0xFFFFF0B00000
-                    + ((int)i32PointNumber * 64);
+                    + (i32PointNumber * 64);
 
                 // The enum value is a slot index, not a byte offset. An option of 3 lands 12 bytes
                 // into the point's block.
@@ -243,7 +243,7 @@ namespace Pelsarix.TorneRix
 
                 Array.Copy(baryTemp, 0, baryTempTx, 0, baryTemp.Length);
 
-                i64DestAddress = i64cMMPPointConfiguration64 + (i32PointNumber * 64) + i64cMmpPulseConfigureLength;
+                i64DestAddress = i64cMMPPointConfiguration64 + (i32PointNumber * 64) + 48;
 
                 iRetVal = BlockWriteRequest(i64DestAddress, baryTempTx, 0, 16);
 
@@ -375,11 +375,11 @@ namespace Pelsarix.TorneRix
                 }
 
 
-                long i64AbsoluteDestAddress = i64cMMPPointConfiguration64 + ((int)i32PointNumber * 64)
+                long i64AbsoluteDestAddress = i64cMMPPointConfiguration64 + (i32PointNumber * 64)
                     + 4;
 
-                // Only the first 4 bytes are sent, so i32cMmpPid2BlockSize must be at least 4.
-                byte[] baryTempTx = new byte[i32cMmpPid2BlockSize];
+                // Only the first 4 bytes are sent.
+                byte[] baryTempTx = new byte[128];
 
                 byte[] baryTemp = BitConverter.GetBytes(IPAddress.HostToNetworkOrder(i32PointType));
 
@@ -755,7 +755,7 @@ namespace Pelsarix.TorneRix
                     return iRetVal;
                 }
 
-                long i64DestAddress = i64cMMPPointConfiguration64 + (i32PointNumber * 64) + i64cMmpPulseConfigureLength;
+                long i64DestAddress = i64cMMPPointConfiguration64 + (i32PointNumber * 64) + 48;
 
                 iRetVal = BlockReadRequest(i64DestAddress, 16, true);
 
@@ -816,9 +816,9 @@ namespace Pelsarix.TorneRix
                 ASCIIEncoding ascii = new ASCIIEncoding();
 
                 // A null name throws here, before any request is sent.
-                byte[] baryTempTx = ascii.GetBytes(sPointName);
+                byte[] baryEncodedName = ascii.GetBytes(sPointName);
 
-                long i64DestAddress = i64cMMPPointConfiguration64 + (i32PointNumber * 64) + i64cMmpPulseConfigureLength;
+                long i64DestAddress = i64cMMPPointConfiguration64 + (i32PointNumber * 64) + 48;
 
                 // The name is staged in its own zeroed 16 bytes; BlockWriteRequest builds its
                 // request in byaryTx.
@@ -826,7 +826,7 @@ namespace Pelsarix.TorneRix
 
                 // The limit is 15 bytes, so the name is cut after encoding. ASCII gives one byte
                 // per character, so this equals 15 characters.
-                Array.Copy(baryTempTx, 0, byaryName, 0, Math.Min(baryTempTx.Length, 15));
+                Array.Copy(baryEncodedName, 0, byaryName, 0, Math.Min(baryEncodedName.Length, 15));
 
                 // Byte 15 is always zero, so even a 15-byte name ends with a terminator.
                 byaryName[15] = 0;
@@ -926,7 +926,7 @@ namespace Pelsarix.TorneRix
 
                 Array.Copy(baryTemp, 0, baryTempTx, 0, baryTemp.Length);
 
-                i64DestAddress = i64cMMPPointConfiguration4096 + (i32PointNumber * 192) + i64cMmpPulseConfigureLength;
+                i64DestAddress = i64cMMPPointConfiguration4096 + (i32PointNumber * 192) + 48;
 
                 iRetVal = BlockWriteRequest(i64DestAddress, baryTempTx, 0, 0x34);
 
@@ -1063,14 +1063,14 @@ namespace Pelsarix.TorneRix
                     // Each group's 8 bytes are read as one big-endian Int64, and its low 32 bits
                     // give 32 states. For example, group 3 comes from bytes 192 to 199 and fills
                     // indexes start+96 to start+127.
-                    Int64 iTemp = IPAddress.NetworkToHostOrder(BitConverter.ToInt64(byaryRx, i1 * 64));
+                    Int64 i64GroupStates = IPAddress.NetworkToHostOrder(BitConverter.ToInt64(byaryRx, i1 * 64));
 
                     for (int i2 = 0; i2 < 32; i2++)
                     {
 
                         // The shift is done on Int64, so bit positions up to 31 are tested without
                         // sign problems.
-                        baryStates[iCounter] = (((Int64)1 << i2 & iTemp) != 0);
+                        baryStates[iCounter] = (((Int64)1 << i2 & i64GroupStates) != 0);
 
                         iCounter++;
                     }

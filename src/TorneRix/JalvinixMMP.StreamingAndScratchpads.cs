@@ -248,7 +248,7 @@ namespace Pelsarix.TorneRix
                 {
                     // Element i32StartIndex + i receives scratchpad bit i. For example, with a
                     // start of 10, bit 0 lands at index 10.
-                    baryScratchpad[i + i32StartIndex] = (0 != (((UInt64)u64Data) & (1UL << i)));
+                    baryScratchpad[i + i32StartIndex] = (0 != (u64Data & (1UL << i)));
                 }
             }
             return i32Status;
@@ -601,7 +601,7 @@ namespace Pelsarix.TorneRix
                 // determine the byte offset addresses of the blocks to read from the controller.
                 long i64TargetElementIndex = (long)(i32BlockElementLength * (i32StartScratchpadStartIndex / i32BlockElementLength));
 
-                long i64cTargetAddress = 0;
+                long i64TargetAddress = 0;
 
                 // create a temporary data buffer and data container to prepare for reading from the controller.
                 float[] fBuffer = new float[i32Length];
@@ -618,14 +618,14 @@ namespace Pelsarix.TorneRix
                     // Elements 0 to 1023 live in the first area, and 1024 and above in the second
                     // area, counted from zero. For example, element 1030 is byte 24 of area 1.
                     if (i64TargetElementIndex < 1024)
-                        i64cTargetAddress = JalvinixMMP.i64cMMPF32Scratchpad0 + ((int)i64TargetElementIndex * i32ElementByteCountF32);
+                        i64TargetAddress = JalvinixMMP.i64cMMPF32Scratchpad0 + ((int)i64TargetElementIndex * i32ElementByteCountF32);
                     else
-                        i64cTargetAddress = JalvinixMMP.i64cMMPF32Scratchpad1 + (int)(((int)i64TargetElementIndex - 1024) * i32ElementByteCountF32);
+                        i64TargetAddress = JalvinixMMP.i64cMMPF32Scratchpad1 + (((int)i64TargetElementIndex - 1024) * i32ElementByteCountF32);
 
 
                     // If a later block fails, the method returns early, and fary is left untouched
                     // because the copy happens only at the end.
-                    i32Status = BlockReadRequest(i64cTargetAddress, i32BlockLength, true);
+                    i32Status = BlockReadRequest(i64TargetAddress, i32BlockLength, true);
                     if (0 != i32Status) return i32Status;
 
                     // if we are reading a block including the desired i32StartIndex then
@@ -748,7 +748,7 @@ namespace Pelsarix.TorneRix
 
                 int i32TargetElementIndex = i32StartScratchpadStartIndex;        // the scratchpad index to write to on the controller.
                 int i32NumElementsToWrite = 0;                                   // number of elements to write to controller.
-                long i64cTargetAddress = 0;                                     // MMP starting address on controller scratchpad to write the data to.
+                long i64TargetAddress = 0;                                     // MMP starting address on controller scratchpad to write the data to.
 
 
                 // create a temporary data buffer to prepare for writing to the controller.
@@ -782,13 +782,13 @@ namespace Pelsarix.TorneRix
                         }
                         // The address is a byte offset of 4 bytes per element from the area base.
                         // In area 1, the element index is first rebased by subtracting 1024.
-                        i64cTargetAddress = JalvinixMMP.i64cMMPF32Scratchpad0 + (i32TargetElementIndex * i32ElementByteCountF32);
+                        i64TargetAddress = JalvinixMMP.i64cMMPF32Scratchpad0 + (i32TargetElementIndex * i32ElementByteCountF32);
 
                     }
                     else
                     {
                         i32NumElementsToWrite = Math.Min(i32BlockElementLength, i32Remaining);
-                        i64cTargetAddress = JalvinixMMP.i64cMMPF32Scratchpad1 + (i32TargetElementIndex - 1024) * i32ElementByteCountF32;
+                        i64TargetAddress = JalvinixMMP.i64cMMPF32Scratchpad1 + (i32TargetElementIndex - 1024) * i32ElementByteCountF32;
                     }
 
 
@@ -810,7 +810,7 @@ namespace Pelsarix.TorneRix
 
                     // Only the bytes filled in this pass are sent. byaryBlock is reused, so any
                     // bytes past that count are not written.
-                    i32Status = BlockWriteRequest(i64cTargetAddress, byaryBlock, 0, i32NumElementsToWrite * i32ElementByteCountF32);
+                    i32Status = BlockWriteRequest(i64TargetAddress, byaryBlock, 0, i32NumElementsToWrite * i32ElementByteCountF32);
 
                     // A failed chunk returns at once. Chunks already written stay on the
                     // controller, so a failed call can leave a partial update.
@@ -912,7 +912,7 @@ namespace Pelsarix.TorneRix
 
                 // determine the byte offset addresses of the blocks to read from the controller.
                 long i64TargetElementIndex = (long)(i32BlockElementLength * (i32StartScratchpadStartIndex / i32BlockElementLength));
-                long i64cTargetAddress = 0;
+                long i64TargetAddress = 0;
 
                 // create a temporary data buffer and data container to prepare for reading from the controller.
                 int[] i32Buffer = new int[i32Length];
@@ -925,16 +925,16 @@ namespace Pelsarix.TorneRix
 
 
                     if (i64TargetElementIndex < 1024)
-                        i64cTargetAddress = JalvinixMMP.i64cMMPI32Scratchpad0 + (i64TargetElementIndex * 4);
+                        i64TargetAddress = JalvinixMMP.i64cMMPI32Scratchpad0 + (i64TargetElementIndex * 4);
                     else
-                        i64cTargetAddress = JalvinixMMP.i64cMMPI32Scratchpad1 + ((i64TargetElementIndex - 1024) * 4);
+                        i64TargetAddress = JalvinixMMP.i64cMMPI32Scratchpad1 + ((i64TargetElementIndex - 1024) * 4);
 
 
 
                     // The read is always a full 1024 bytes. The aligned ranges end at a multiple
                     // of 256 and the area holds 10240 elements, so reads stay within the
                     // scratchpad.
-                    i32Status = BlockReadRequest(i64cTargetAddress, 1024, true);
+                    i32Status = BlockReadRequest(i64TargetAddress, 1024, true);
                     if (0 != i32Status) return i32Status;
 
 
@@ -944,7 +944,7 @@ namespace Pelsarix.TorneRix
                     // port.
                     if (bFirstBlock)
                     {
-                        i32InPutOffset = 4 * ((int)i32StartScratchpadStartIndex - (int)i64TargetElementIndex);
+                        i32InPutOffset = 4 * (i32StartScratchpadStartIndex - (int)i64TargetElementIndex);
                         bFirstBlock = false;
                     }
                     else
@@ -1047,7 +1047,7 @@ namespace Pelsarix.TorneRix
 
 
                 int i32NumElementsToWrite = 0;         // number of elements to write to controller.
-                long i64StripTargetAddress = 0;        // MMP starting address on controller scratchpad to write the data to.
+                long i64TargetAddress = 0;        // MMP starting address on controller scratchpad to write the data to.
 
 
 
@@ -1086,13 +1086,13 @@ namespace Pelsarix.TorneRix
                         }
                         // The multiply is done in int before widening to long. With indices below
                         // 1024, the product stays well within range.
-                        i64StripTargetAddress = JalvinixMMP.i64cMMPI32Scratchpad0 + (long)(i32TargetElementIndex * 4);
+                        i64TargetAddress = JalvinixMMP.i64cMMPI32Scratchpad0 + (long)(i32TargetElementIndex * 4);
 
                     }
                     else
                     {
                         i32NumElementsToWrite = Math.Min(256, i32Remaining);
-                        i64StripTargetAddress = JalvinixMMP.i64cMMPI32Scratchpad1 + ((long)(i32TargetElementIndex - 1024) * 4);
+                        i64TargetAddress = JalvinixMMP.i64cMMPI32Scratchpad1 + ((long)(i32TargetElementIndex - 1024) * 4);
                     }
 
 
@@ -1113,7 +1113,7 @@ namespace Pelsarix.TorneRix
 
 
                     // Only the bytes for this chunk are sent, 4 per element.
-                    i32Status = BlockWriteRequest(i64StripTargetAddress, byaryBlock, 0, i32NumElementsToWrite * 4);
+                    i32Status = BlockWriteRequest(i64TargetAddress, byaryBlock, 0, i32NumElementsToWrite * 4);
 
                     // Earlier chunks remain written when a later one fails.
                     if (i32Status < 0) return i32Status;
@@ -1218,7 +1218,7 @@ namespace Pelsarix.TorneRix
                 // determine the byte offset addresses of the blocks to read from the controller.
                 Int64 i64TargetElementIndex = (Int64)(i32BlockElementLength * (i32StartScratchpadStartIndex / i32BlockElementLength));
 
-                Int64 i64cTargetAddress = 0;
+                Int64 i64TargetAddress = 0;
 
                 // create a temporary data buffer and data container to prepare for reading from the controller.
                 Int64[] i64Buffer = new Int64[i32Length];
@@ -1231,9 +1231,9 @@ namespace Pelsarix.TorneRix
 
                     // The maximum aligned start is 896, which reads elements 896 to 1023, the
                     // exact end of the area.
-                    i64cTargetAddress = JalvinixMMP.i64cMMPI64Scratchpad0 + (i64TargetElementIndex * 8);
+                    i64TargetAddress = JalvinixMMP.i64cMMPI64Scratchpad0 + (i64TargetElementIndex * 8);
 
-                    i32Status = BlockReadRequest(i64cTargetAddress, i32BlockLength, true);
+                    i32Status = BlockReadRequest(i64TargetAddress, i32BlockLength, true);
                     if (0 != i32Status) return i32Status;
 
                     // if we are reading a block including the desired i32StartIndex then
@@ -1242,7 +1242,7 @@ namespace Pelsarix.TorneRix
 
                     if (bFirstBlock)
                     {
-                        i32InPutOffset = i32ElementByteCountI64 * ((int)i32StartScratchpadStartIndex - (int)i64TargetElementIndex);
+                        i32InPutOffset = i32ElementByteCountI64 * (i32StartScratchpadStartIndex - (int)i64TargetElementIndex);
                         bFirstBlock = false;
                     }
                     else
@@ -1485,7 +1485,7 @@ namespace Pelsarix.TorneRix
 
 
 
-                for (int i32OneStringOnly = 0; i32OneStringOnly < i32Length; i32OneStringOnly++)
+                for (int i32StringLoopIndex = 0; i32StringLoopIndex < i32Length; i32StringLoopIndex++)
                 {
 
                     // make sure that we always read the MMP data block that contains the currently requested String array element.
@@ -1530,16 +1530,16 @@ namespace Pelsarix.TorneRix
 
 
 
-                    int i32GapStringIndex = i32GlobalScratchpadStringIndex - i32BlockCenterStartGlobalStringIndex;    // this is the index to adjust in the center array of 8 strings.
+                    int i32StringIndexInBlock = i32GlobalScratchpadStringIndex - i32BlockCenterStartGlobalStringIndex;    // this is the index to adjust in the center array of 8 strings.
 
 
                     // use the diffences in starting address and address to start reading at to factor out an index offset
                     // that accounts for just the single string in question at this time in the loop.
-                    short i16Length = System.Net.IPAddress.NetworkToHostOrder(BitConverter.ToInt16(byaryRx, (130 * i32GapStringIndex) + 0));
+                    short i16Length = System.Net.IPAddress.NetworkToHostOrder(BitConverter.ToInt16(byaryRx, (130 * i32StringIndexInBlock) + 0));
                     // The length prefix is big-endian and is converted before use. The bytes are
                     // decoded as ASCII, and only i16Length bytes are taken, so any padding after
                     // the text is never part of the result.
-                    strary[i32StartStraryIndex] = encAscii.GetString(byaryRx, (130 * i32GapStringIndex) + (0 + 2), (int)i16Length);
+                    strary[i32StartStraryIndex] = encAscii.GetString(byaryRx, (130 * i32StringIndexInBlock) + (0 + 2), (int)i16Length);
 
 
 
@@ -1645,7 +1645,7 @@ namespace Pelsarix.TorneRix
 
 
                     int i32PosByaryBlock = 0;        // position index for binary array to copy the bytes to before sending it over.
-                    byte[] byaryString = new byte[i32cMmpPid2BlockSize];
+                    byte[] byaryString = new byte[128];
                     byte[] byaryCurrentRawStringElementInit = null;
 
                     // convert the string to byte array 
@@ -1656,9 +1656,9 @@ namespace Pelsarix.TorneRix
                         // encoder's substitute byte.
                         byaryCurrentRawStringElementInit = System.Text.Encoding.ASCII.GetBytes(strary[i32PosStrAry]);
                         // A string longer than the slot is cut to the slot's 128 bytes.
-                        if (byaryCurrentRawStringElementInit.Length > i32cMmpPid2BlockSize)
+                        if (byaryCurrentRawStringElementInit.Length > 128)
                         {
-                            System.Array.Resize(ref byaryCurrentRawStringElementInit, i32cMmpPid2BlockSize);
+                            System.Array.Resize(ref byaryCurrentRawStringElementInit, 128);
                         }
                         System.Array.Copy(
                                     byaryCurrentRawStringElementInit,
@@ -1670,9 +1670,9 @@ namespace Pelsarix.TorneRix
 
 
                         // zero pad rest of string byte array is viewed as 0x00 : 0x00, 0x00, 0x00...
-                        for (int i32DoingZero = byaryCurrentRawStringElementInit.Length; i32DoingZero < i32cMmpPid2BlockSize; i32DoingZero++)
+                        for (int i32PadIndex = byaryCurrentRawStringElementInit.Length; i32PadIndex < 128; i32PadIndex++)
                         {
-                            byaryString[i32DoingZero] = 0;
+                            byaryString[i32PadIndex] = 0;
                         }
 
 
@@ -1695,10 +1695,10 @@ namespace Pelsarix.TorneRix
                             0,                         // source index to start with
                             byaryBlock,                       // destination array
                             i32PosByaryBlock,                 // destination array that is temp to target
-                            i32cMmpPid2BlockSize);                      // how many bytes to copy to target.
+                            128);                      // how many bytes to copy to target.
 
 
-                        i32PosByaryBlock += i32cMmpPid2BlockSize;
+                        i32PosByaryBlock += 128;
 
                         i32PosStrAry++;
                     }
