@@ -202,10 +202,10 @@ namespace Pelsarix.TorneRix
                 // offsets below are not interchangeable.
                 if(bClear) {
                     // The min/max area packs 12 bytes per point, so point 5 starts 60 bytes in.
-                    Int64 clearStart = 281474710192128 + (i32Point4096Number * 12);    // MIN/MAX Read(Only)
+                    Int64 i64Address = 281474710192128 + (i32Point4096Number * 12);    // MIN/MAX Read(Only)
 
                     // Only 12 bytes are requested, which is one point's min/max record.
-                    i32ReturnCode = BlockReadRequest(clearStart, 12, false);
+                    i32ReturnCode = BlockReadRequest(i64Address, 12, false);
                 
                     // A failed read leaves both outputs at 0.
                     if (i32ReturnCode != 0)
@@ -219,35 +219,35 @@ namespace Pelsarix.TorneRix
                     // CAST INFORMATION FROM BYTE ARRAY TO LOCAL VARIABLES
                     //
 
-                    Byte[] byaryOption = new Byte[4];
+                    Byte[] byaryValue = new Byte[4];
                     // In this record the minimum comes first, at bytes 0 to 3.
-                    Array.Copy(byaryRx, 0, byaryOption, 0, 4);  // Min
+                    Array.Copy(byaryRx, 0, byaryValue, 0, 4);  // Min
 
                     // Converts the big-endian wire order to host order before decoding.
                     if (BitConverter.IsLittleEndian)
-                        Array.Reverse(byaryOption);
+                        Array.Reverse(byaryValue);
 
-                    f32Minimum = BitConverter.ToSingle(byaryOption, 0);
+                    f32Minimum = BitConverter.ToSingle(byaryValue, 0);
 
                     // The maximum follows at bytes 4 to 7. The same 4-byte buffer is reused, so it
                     // must be refilled before the second reverse.
-                    Array.Copy(byaryRx, 4, byaryOption, 0, 4);  // Max
+                    Array.Copy(byaryRx, 4, byaryValue, 0, 4);  // Max
 
                     // This reverse must run again because the buffer was just refilled with raw
                     // wire bytes.
                     if (BitConverter.IsLittleEndian)
-                        Array.Reverse(byaryOption);
+                        Array.Reverse(byaryValue);
 
-                    f32Maximum = BitConverter.ToSingle(byaryOption, 0);
+                    f32Maximum = BitConverter.ToSingle(byaryValue, 0);
 
                 }
                 else
                 {
                     // Same 64-byte-per-point read block as ReadAnalogState4096.
-                    Int64 statistics = 281474710765568 + (i32Point4096Number * 64);   // Point Read(Only)
+                    Int64 i64Address = 281474710765568 + (i32Point4096Number * 64);   // Point Read(Only)
 
                     // Reads the full 64-byte block with the same arguments as ReadAnalogState4096.
-                    i32ReturnCode = BlockReadRequest(statistics, 64, true);
+                    i32ReturnCode = BlockReadRequest(i64Address, 64, true);
                     // On failure both outputs stay 0.
                     if (i32ReturnCode != 0)
                     {
@@ -260,24 +260,24 @@ namespace Pelsarix.TorneRix
                     // CAST INFORMATION FROM BYTE ARRAY TO LOCAL VARIABLES
                     //
 
-                    Byte[] byaryOption = new Byte[4];
+                    Byte[] byaryValue = new Byte[4];
                     // In the 64-byte point block the minimum is at bytes 8 to 11.
-                    Array.Copy(byaryRx, 8, byaryOption, 0, 4);
+                    Array.Copy(byaryRx, 8, byaryValue, 0, 4);
 
                     // Converts big-endian wire bytes to host order.
                     if (BitConverter.IsLittleEndian)
-                        Array.Reverse(byaryOption);
+                        Array.Reverse(byaryValue);
 
-                    f32Minimum = BitConverter.ToSingle(byaryOption, 0);
+                    f32Minimum = BitConverter.ToSingle(byaryValue, 0);
 
                     // The maximum follows at bytes 12 to 15 of the point block.
-                    Array.Copy(byaryRx, 12, byaryOption, 0, 4);
+                    Array.Copy(byaryRx, 12, byaryValue, 0, 4);
 
                     // Reverses the refilled buffer before it is decoded.
                     if (BitConverter.IsLittleEndian)
-                        Array.Reverse(byaryOption);
+                        Array.Reverse(byaryValue);
 
-                    f32Maximum = BitConverter.ToSingle(byaryOption, 0);
+                    f32Maximum = BitConverter.ToSingle(byaryValue, 0);
                 }
 
                 // Zero here means the chosen read succeeded and both outputs are filled.
@@ -487,16 +487,16 @@ namespace Pelsarix.TorneRix
                 Array.Copy(ByteTemp,
                     0,
                     byaryPointConfigurationStruct,
-                    (int)0,
+                    0,
                     ByteTemp.Length);
 
                 // Structure offset 8 is always written as zero. Zero has the same bytes in either
                 // order, so no swap is needed.
-                ByteTemp = BitConverter.GetBytes((int)0);
+                ByteTemp = BitConverter.GetBytes(0);
                 Array.Copy(ByteTemp,
                     0,
                     byaryPointConfigurationStruct,
-                    (int)4,
+                    4,
                     ByteTemp.Length);
 
                 // Offset goes to array 8, which is structure 12.
@@ -504,7 +504,7 @@ namespace Pelsarix.TorneRix
                 Array.Copy(ByteTemp,
                     0,
                     byaryPointConfigurationStruct,
-                    (int)8,
+                    8,
                     ByteTemp.Length);
 
                 // Gain goes to array 12, which is structure 16.
@@ -512,7 +512,7 @@ namespace Pelsarix.TorneRix
                 Array.Copy(ByteTemp,
                     0,
                     byaryPointConfigurationStruct,
-                    (int)12,
+                    12,
                     ByteTemp.Length);
 
                 // High scale goes to array 16, which is structure 20. The 24-byte write in the
@@ -521,7 +521,7 @@ namespace Pelsarix.TorneRix
                 Array.Copy(ByteTemp,
                     0,
                     byaryPointConfigurationStruct,
-                    (int)16,
+                    16,
                     ByteTemp.Length);
 
                 // Low scale goes to array 20, which is structure 24.
@@ -529,15 +529,15 @@ namespace Pelsarix.TorneRix
                 Array.Copy(ByteTemp,
                     0,
                     byaryPointConfigurationStruct,
-                    (int)20,
+                    20,
                     ByteTemp.Length);
 
                 // Array 24, which is structure 28, is always written as zero.
-                ByteTemp = BitConverter.GetBytes((int)0);
+                ByteTemp = BitConverter.GetBytes(0);
                 Array.Copy(ByteTemp,
                     0,
                     byaryPointConfigurationStruct,
-                    (int)24,
+                    24,
                     ByteTemp.Length);
 
                 // Filter weight goes to array 28, which is structure 32. This is the start of the
@@ -546,7 +546,7 @@ namespace Pelsarix.TorneRix
                 Array.Copy(ByteTemp,
                     0,
                     byaryPointConfigurationStruct,
-                    (int)28,
+                    28,
                     ByteTemp.Length);
 
                 // Watchdog value goes to array 32, which is structure 36.
@@ -554,7 +554,7 @@ namespace Pelsarix.TorneRix
                 Array.Copy(ByteTemp,
                     0,
                     byaryPointConfigurationStruct,
-                    (int)32,
+                    32,
                     ByteTemp.Length);
 
                 // The watchdog enable flag is sent as a big-endian int, 1 or 0, at array 36, which
@@ -563,15 +563,15 @@ namespace Pelsarix.TorneRix
                 Array.Copy(ByteTemp,
                     0,
                     byaryPointConfigurationStruct,
-                    (int)36,
+                    36,
                     ByteTemp.Length);
 
                 // Array 40, which is structure 44, is always written as zero.
-                ByteTemp = BitConverter.GetBytes((int)0);
+                ByteTemp = BitConverter.GetBytes(0);
                 Array.Copy(ByteTemp,
                     0,
                     byaryPointConfigurationStruct,
-                    (int)40,
+                    40,
                     ByteTemp.Length);
 
                 // ASCII encoding gives one byte per character, so at most 50 name characters
@@ -589,7 +589,7 @@ namespace Pelsarix.TorneRix
                 Array.Copy(ByteTemp,
                     0,
                     byaryPointConfigurationStruct,
-                    (int)44,
+                    44,
                     ByteTemp.Length);
 
                 // Lower clamp goes to array 180, which is structure 184, the last 8 bytes of the
@@ -598,7 +598,7 @@ namespace Pelsarix.TorneRix
                 Array.Copy(ByteTemp,
                     0,
                     byaryPointConfigurationStruct,
-                    (int)180,
+                    180,
                     ByteTemp.Length);
 
                 // Upper clamp goes to array 184, which is structure 188. The copy ends exactly at
@@ -607,7 +607,7 @@ namespace Pelsarix.TorneRix
                 Array.Copy(ByteTemp,
                     0,
                     byaryPointConfigurationStruct,
-                    (int)184,
+                    184,
                     ByteTemp.Length);
 
                 // One transfer writes every field at once, with no partial state to handle.
@@ -706,15 +706,15 @@ namespace Pelsarix.TorneRix
                 Array.Copy(ByteTemp,
                     0,
                     byaryPointConfigurationStruct,
-                    (int)0,
+                    0,
                     ByteTemp.Length);
 
                 // The word after the point type is always written as zero.
-                ByteTemp = BitConverter.GetBytes((int)0);
+                ByteTemp = BitConverter.GetBytes(0);
                 Array.Copy(ByteTemp,
                     0,
                     byaryPointConfigurationStruct,
-                    (int)4,
+                    4,
                     ByteTemp.Length);
 
                 // Each block is written to base + 4 here, base + 20, base + 184 and base + 48
@@ -736,22 +736,22 @@ namespace Pelsarix.TorneRix
                 Array.Copy(ByteTemp,
                     0,
                     byaryPointConfigurationStruct,
-                    (int)0,
+                    0,
                     ByteTemp.Length);
                 
                 ByteTemp = BitConverter.GetBytes(System.Net.IPAddress.HostToNetworkOrder(System.BitConverter.ToInt32(BitConverter.GetBytes(f32LowScale), 0)));
                 Array.Copy(ByteTemp,
                     0,
                     byaryPointConfigurationStruct,
-                    (int)4,
+                    4,
                     ByteTemp.Length);
 
                 // Structure offset 28 is always written as zero.
-                ByteTemp = BitConverter.GetBytes((int)0);
+                ByteTemp = BitConverter.GetBytes(0);
                 Array.Copy(ByteTemp,
                     0,
                     byaryPointConfigurationStruct,
-                    (int)8,
+                    8,
                     ByteTemp.Length);
 
                 // Filter weight sits at structure offset 32.
@@ -759,7 +759,7 @@ namespace Pelsarix.TorneRix
                 Array.Copy(ByteTemp,
                     0,
                     byaryPointConfigurationStruct,
-                    (int)12,
+                    12,
                     ByteTemp.Length);
 
                 // Watchdog value sits at structure offset 36.
@@ -767,7 +767,7 @@ namespace Pelsarix.TorneRix
                 Array.Copy(ByteTemp,
                     0,
                     byaryPointConfigurationStruct,
-                    (int)16,
+                    16,
                     ByteTemp.Length);
 
                 // The watchdog enable flag, 1 or 0, is at structure offset 40. The zero word at 44
@@ -776,7 +776,7 @@ namespace Pelsarix.TorneRix
                 Array.Copy(ByteTemp,
                     0,
                     byaryPointConfigurationStruct,
-                    (int)20,
+                    20,
                     ByteTemp.Length);
 
                 // Sends 24 bytes at structure offset 20.
@@ -795,14 +795,14 @@ namespace Pelsarix.TorneRix
                 Array.Copy(ByteTemp,
                     0,
                     byaryPointConfigurationStruct,
-                    (int)0,
+                    0,
                     ByteTemp.Length);
 
                 ByteTemp = BitConverter.GetBytes(System.Net.IPAddress.HostToNetworkOrder(System.BitConverter.ToInt32(BitConverter.GetBytes(f32UpperClamp), 0)));
                 Array.Copy(ByteTemp,
                     0,
                     byaryPointConfigurationStruct,
-                    (int)4,
+                    4,
                     ByteTemp.Length);
 
                 // Sends 8 bytes at structure offset 184, the last 8 bytes of the 192-byte record.
@@ -828,7 +828,7 @@ namespace Pelsarix.TorneRix
                 Array.Copy(ByteTemp,
                     0,
                     byaryPointConfigurationStruct,
-                    (int)0,
+                    0,
                     ByteTemp.Length);
 
                 // The name field starts at structure offset 48, and the full 51 bytes are sent
@@ -924,14 +924,14 @@ namespace Pelsarix.TorneRix
                 Array.Copy(ByteTemp,
                     0,
                     byaryPointConfigurationStruct,
-                    (int)0,
+                    0,
                     ByteTemp.Length);
 
-                ByteTemp = BitConverter.GetBytes((int)0);
+                ByteTemp = BitConverter.GetBytes(0);
                 Array.Copy(ByteTemp,
                     0,
                     byaryPointConfigurationStruct,
-                    (int)4,
+                    4,
                     ByteTemp.Length);
 
                 // The first write goes to structure offset 4.
@@ -951,14 +951,14 @@ namespace Pelsarix.TorneRix
                 Array.Copy(ByteTemp,
                     0,
                     byaryPointConfigurationStruct,
-                    (int)0,
+                    0,
                     ByteTemp.Length);
 
                 ByteTemp = BitConverter.GetBytes(System.Net.IPAddress.HostToNetworkOrder(System.BitConverter.ToInt32(BitConverter.GetBytes(f32WatchdogValue), 0)));
                 Array.Copy(ByteTemp,
                     0,
                     byaryPointConfigurationStruct,
-                    (int)4,
+                    4,
                     ByteTemp.Length);
 
                 // The enable flag goes to buffer 8, which is structure 40, as a big-endian 1 or 0.
@@ -966,7 +966,7 @@ namespace Pelsarix.TorneRix
                 Array.Copy(ByteTemp,
                     0,
                     byaryPointConfigurationStruct,
-                    (int)8,
+                    8,
                     ByteTemp.Length);
 
                 // Sends 12 bytes at structure offset 32, so the scale fields at 20 to 27 are left
@@ -986,14 +986,14 @@ namespace Pelsarix.TorneRix
                 Array.Copy(ByteTemp,
                     0,
                     byaryPointConfigurationStruct,
-                    (int)0,
+                    0,
                     ByteTemp.Length);
 
                 ByteTemp = BitConverter.GetBytes(System.Net.IPAddress.HostToNetworkOrder(System.BitConverter.ToInt32(BitConverter.GetBytes(f32UpperClamp), 0)));
                 Array.Copy(ByteTemp,
                     0,
                     byaryPointConfigurationStruct,
-                    (int)4,
+                    4,
                     ByteTemp.Length);
 
                 // Sends 8 bytes at structure offset 184.
@@ -1015,7 +1015,7 @@ namespace Pelsarix.TorneRix
                 Array.Copy(ByteTemp,
                     0,
                     byaryPointConfigurationStruct,
-                    (int)0,
+                    0,
                     ByteTemp.Length);
 
                 // The name goes to structure offset 48.
@@ -1083,14 +1083,14 @@ namespace Pelsarix.TorneRix
                 Array.Copy(ByteTemp,
                     0,
                     byaryPointConfigurationStruct,
-                    (int)0,
+                    0,
                     ByteTemp.Length);
 
-                ByteTemp = BitConverter.GetBytes((int)0);
+                ByteTemp = BitConverter.GetBytes(0);
                 Array.Copy(ByteTemp,
                     0,
                     byaryPointConfigurationStruct,
-                    (int)4,
+                    4,
                     ByteTemp.Length);
 
                 // ------------------------------------------------------------------------------
@@ -1115,7 +1115,7 @@ namespace Pelsarix.TorneRix
                 Array.Copy(ByteTemp,
                     0,
                     byaryPointConfigurationStruct,
-                    (int)0,
+                    0,
                     ByteTemp.Length);
 
                 // The name goes to structure offset 48, matching the other writers.
@@ -1269,19 +1269,19 @@ namespace Pelsarix.TorneRix
 
                 // The upper clamp is decoded by reversing bytes rather than by NetworkToHostOrder.
                 // On a little-endian host both give the same result.
-                Byte[] byaryScratchPad3 = new Byte[4];
+                Byte[] byaryUpperClamp = new Byte[4];
 
                 Array.Copy(byaryRx,
                     184,
-                    byaryScratchPad3,
+                    byaryUpperClamp,
                     0,
-                    byaryScratchPad3.Length);
+                    byaryUpperClamp.Length);
 
                 // Reverses only on little-endian hosts, because the wire order is big-endian.
                 if (BitConverter.IsLittleEndian)
-                    Array.Reverse(byaryScratchPad3);
+                    Array.Reverse(byaryUpperClamp);
 
-                f32UpperClamp = BitConverter.ToSingle(byaryScratchPad3, 0);
+                f32UpperClamp = BitConverter.ToSingle(byaryUpperClamp, 0);
 
                 // A non-negative return code means all fields were decoded from this read.
                 return i32ReturnCode;

@@ -148,7 +148,7 @@ namespace Pelsarix.TorneRix
                     goto ExitReadBrain;
 
                 //Scanner Flags
-                i32Status = BlockReadRequest(0xFFFFF0300054, 0x4, false);
+                i32Status = BlockReadRequest(i64cMMPScannerFlagRead, 0x4, false);
                 if (i32Status >= 0)
                     info.u32ScannerFlags = (UInt32)IPAddress.NetworkToHostOrder(BitConverter.ToInt32(byaryRx, 0));
                 else if (i32Status == -10) //this report is not supported
@@ -233,14 +233,14 @@ namespace Pelsarix.TorneRix
                     goto ExitReadBrain;
 
                 //generate firmware version string
-                ASCIIEncoding ase = new ASCIIEncoding();
+                ASCIIEncoding oAsciiEncoding = new ASCIIEncoding();
                 Byte[] byaryVersion = new Byte[4];
                 // Byte 0 is the build, byte 1 the release type, byte 2 the minor number and byte 3
                 // the major number, as used by the string built below.
                 byaryVersion[0] = (Byte)(info.u32FirmwareVersion & 0xff);
                 byaryVersion[1] = (Byte)((info.u32FirmwareVersion >> 8) & 0xff);
                 byaryVersion[2] = (Byte)((info.u32FirmwareVersion >> 16) & 0xff);
-                byaryVersion[3] = (Byte)((info.u32FirmwareVersion >> i32cMMPLowDensityDigitalBankLength) & 0xff);
+                byaryVersion[3] = (Byte)((info.u32FirmwareVersion >> 24) & 0xff);
 
                 // Release type codes 0 to 3 map to letters. Any other value becomes "X", so newer
                 // codes still produce a string.
@@ -268,14 +268,14 @@ namespace Pelsarix.TorneRix
                 // characters past 'Z', and results of 128 or more come out as '?' from the ASCII
                 // decoder.
                 byaryVersion[0] += 65;  //ASCII 'A' for "build number"
-                info.sFirmwareVersion += ase.GetString(byaryVersion, 0, 1);
+                info.sFirmwareVersion += oAsciiEncoding.GetString(byaryVersion, 0, 1);
 
                 //ip address
                 Byte[] byaryIp = new Byte[4];
                 byaryIp[0] = (Byte)(info.u32IpAddress & 0xff);
                 byaryIp[1] = (Byte)((info.u32IpAddress >> 8) & 0xff);
                 byaryIp[2] = (Byte)((info.u32IpAddress >> 16) & 0xff);
-                byaryIp[3] = (Byte)((info.u32IpAddress >> i32cMMPLowDensityDigitalBankLength) & 0xff);
+                byaryIp[3] = (Byte)((info.u32IpAddress >> 24) & 0xff);
                 info.sIpAddress = byaryIp[3].ToString() + "." + byaryIp[2].ToString() + "." +
                     byaryIp[1].ToString() + "." + byaryIp[0].ToString();
 
@@ -284,7 +284,7 @@ namespace Pelsarix.TorneRix
                 byarySub[0] = (Byte)(info.u32SubnetworkAddress & 0xff);
                 byarySub[1] = (Byte)((info.u32SubnetworkAddress >> 8) & 0xff);
                 byarySub[2] = (Byte)((info.u32SubnetworkAddress >> 16) & 0xff);
-                byarySub[3] = (Byte)((info.u32SubnetworkAddress >> i32cMMPLowDensityDigitalBankLength) & 0xff);
+                byarySub[3] = (Byte)((info.u32SubnetworkAddress >> 24) & 0xff);
                 // The subnet mask is printed in the same byte order as the IP address.
                 info.sSubnetworkAddress = byarySub[3].ToString() + "." + byarySub[2].ToString() + "." +
                     byarySub[1].ToString() + "." + byarySub[0].ToString();
@@ -301,13 +301,13 @@ namespace Pelsarix.TorneRix
                     // minute and 1.001 seconds.
                     UInt64 u64Days = u64ms / (1000ul * 60ul * 60ul * 24ul);
 
-                    UInt64 u64diff = (UInt64)(u64ms - (UInt64)u64Days * 1000ul * 60ul * 60ul * 24ul);
+                    UInt64 u64diff = u64ms - u64Days * 1000ul * 60ul * 60ul * 24ul;
                     UInt64 u64Hours = u64diff / (1000ul * 60ul * 60ul);
 
-                    u64diff = (UInt64)(u64diff - (UInt64)u64Hours * 1000ul * 60ul * 60ul);
+                    u64diff = u64diff - u64Hours * 1000ul * 60ul * 60ul;
                     UInt64 u64Minutes = u64diff / (1000ul * 60ul);
 
-                    u64diff = (UInt64)(u64diff - (UInt64)u64Minutes * 1000ul * 60ul);
+                    u64diff = u64diff - u64Minutes * 1000ul * 60ul;
                     UInt64 u64Seconds = u64diff / 1000ul;
 
                     //compute residual
@@ -361,8 +361,7 @@ namespace Pelsarix.TorneRix
                     i32Status = BlockReadRequest(0xFFFFF030010C, 0x4, false);
                     if (i32Status >= 0)
                     {
-                        UInt64 u64No64 = (UInt32)IPAddress.NetworkToHostOrder(BitConverter.ToInt32(byaryRx, 0));
-                        info.u32MsSincePowerup = (UInt32)u64No64;
+                        info.u32MsSincePowerup = (UInt32)IPAddress.NetworkToHostOrder(BitConverter.ToInt32(byaryRx, 0));
                     }
                     else if (i32Status == -10)  //guess this report doesn't exist either...
                     {
@@ -601,12 +600,12 @@ namespace Pelsarix.TorneRix
                 // The address uses the start of the 8-PID group. The slot is then picked from the
                 // receive buffer by offset.
                 Int64 i64Pid1Address = i32BlockIndex * 8 * i32cMmpPid1BlockSize + i64cMmpPid1Base;
-                int i32Pid1Length = 80 * 8;
-                int i32Pid1Offset = i32SubIndex * 80;
+                int i32Pid1Length = i32cMmpPid1BlockSize * 8;
+                int i32Pid1Offset = i32SubIndex * i32cMmpPid1BlockSize;
 
                 Int64 i64Pid2Address = i32BlockIndex * 8 * i32cMmpPid2BlockSize + i64cMmpPid2Base;
-                int i32Pid2Length = 128 * 8;
-                int i32Pid2Offset = i32SubIndex * 128;
+                int i32Pid2Length = i32cMmpPid2BlockSize * 8;
+                int i32Pid2Offset = i32SubIndex * i32cMmpPid2BlockSize;
 
                 //first batch of information from memory block 0
                 i32Status = BlockReadRequest(i64Pid1Address, i32Pid1Length, true);
@@ -639,7 +638,7 @@ namespace Pelsarix.TorneRix
                 PidData.bOutputForced = (u32bits & 0x04) != 0;
 
                 // WritePid stores the supervisory input at offset 56 of the slot.
-                PidData.f32SupervisoryInputToPid = NetworkBytesToSingle(byaryRx, i32SubIndex * 80 + 56);
+                PidData.f32SupervisoryInputToPid = NetworkBytesToSingle(byaryRx, i32SubIndex * i32cMmpPid1BlockSize + 56);
 
                 //second batch of information from memory block 1
                 i32Status = BlockReadRequest(i64Pid2Address, i32Pid2Length, true);
@@ -779,7 +778,7 @@ namespace Pelsarix.TorneRix
                 Int64 i64SupervisorAddress = i32PidIndex * i32cMmpPid1BlockSize + i64cMmpPid1Base;
 
                 //allocate write buffer
-                Byte[] byaryRx = new Byte[i32cMmpPid2BlockSize];
+                Byte[] byaryPidBlock = new Byte[i32cMmpPid2BlockSize];
 
                 //variables just to prepare for transfers
                 Byte[] byaryData = null;
@@ -795,92 +794,92 @@ namespace Pelsarix.TorneRix
                 //the blocks have to be put together piece by piece and line up with the controller layout.
 
                 byaryData = SingleToNetworkBytes(PidData.f32ProcessVariableOrInput);
-                Array.Copy(byaryData, 0, byaryRx, i32Offset, byaryData.Length);
+                Array.Copy(byaryData, 0, byaryPidBlock, i32Offset, byaryData.Length);
                 i32Offset += byaryData.Length;
 
                 byaryData = SingleToNetworkBytes(PidData.f32Setpoint);
-                Array.Copy(byaryData, 0, byaryRx, i32Offset, byaryData.Length);
+                Array.Copy(byaryData, 0, byaryPidBlock, i32Offset, byaryData.Length);
                 i32Offset += byaryData.Length;
 
                 byaryData = SingleToNetworkBytes(PidData.f32CurrentFeedForwardContribution);
-                Array.Copy(byaryData, 0, byaryRx, i32Offset, byaryData.Length);
+                Array.Copy(byaryData, 0, byaryPidBlock, i32Offset, byaryData.Length);
                 i32Offset += byaryData.Length;
 
                 byaryData = SingleToNetworkBytes(PidData.f32CurrentOutput);
-                Array.Copy(byaryData, 0, byaryRx, i32Offset, byaryData.Length);
+                Array.Copy(byaryData, 0, byaryPidBlock, i32Offset, byaryData.Length);
                 i32Offset += byaryData.Length;
 
                 byaryData = SingleToNetworkBytes(PidData.f32GainParameter);
-                Array.Copy(byaryData, 0, byaryRx, i32Offset, byaryData.Length);
+                Array.Copy(byaryData, 0, byaryPidBlock, i32Offset, byaryData.Length);
                 i32Offset += byaryData.Length;
 
                 byaryData = SingleToNetworkBytes(PidData.f32IntegralParameter);
-                Array.Copy(byaryData, 0, byaryRx, i32Offset, byaryData.Length);
+                Array.Copy(byaryData, 0, byaryPidBlock, i32Offset, byaryData.Length);
                 i32Offset += byaryData.Length;
 
                 byaryData = SingleToNetworkBytes(PidData.f32DerivativeParameter);
-                Array.Copy(byaryData, 0, byaryRx, i32Offset, byaryData.Length);
+                Array.Copy(byaryData, 0, byaryPidBlock, i32Offset, byaryData.Length);
                 i32Offset += byaryData.Length;
 
                 byaryData = SingleToNetworkBytes(PidData.f32FeedForwardGainParameter);
-                Array.Copy(byaryData, 0, byaryRx, i32Offset, byaryData.Length);
+                Array.Copy(byaryData, 0, byaryPidBlock, i32Offset, byaryData.Length);
                 i32Offset += byaryData.Length;
 
                 byaryData = SingleToNetworkBytes(PidData.f32MaximumOutputChange);
-                Array.Copy(byaryData, 0, byaryRx, i32Offset, byaryData.Length);
+                Array.Copy(byaryData, 0, byaryPidBlock, i32Offset, byaryData.Length);
                 i32Offset += byaryData.Length;
 
                 byaryData = SingleToNetworkBytes(PidData.f32MinimumOutputChange);
-                Array.Copy(byaryData, 0, byaryRx, i32Offset, byaryData.Length);
+                Array.Copy(byaryData, 0, byaryPidBlock, i32Offset, byaryData.Length);
                 i32Offset += byaryData.Length;
 
                 byaryData = SingleToNetworkBytes(PidData.f32InputLowRange);
-                Array.Copy(byaryData, 0, byaryRx, i32Offset, byaryData.Length);
+                Array.Copy(byaryData, 0, byaryPidBlock, i32Offset, byaryData.Length);
                 i32Offset += byaryData.Length;
 
                 byaryData = SingleToNetworkBytes(PidData.f32InputHighRange);
-                Array.Copy(byaryData, 0, byaryRx, i32Offset, byaryData.Length);
+                Array.Copy(byaryData, 0, byaryPidBlock, i32Offset, byaryData.Length);
                 i32Offset += byaryData.Length;
 
                 byaryData = SingleToNetworkBytes(PidData.f32OutputLowerClamp);
-                Array.Copy(byaryData, 0, byaryRx, i32Offset, byaryData.Length);
+                Array.Copy(byaryData, 0, byaryPidBlock, i32Offset, byaryData.Length);
                 i32Offset += byaryData.Length;
 
                 byaryData = SingleToNetworkBytes(PidData.f32OutputUpperClamp);
-                Array.Copy(byaryData, 0, byaryRx, i32Offset, byaryData.Length);
+                Array.Copy(byaryData, 0, byaryPidBlock, i32Offset, byaryData.Length);
                 i32Offset += byaryData.Length;
 
                 byaryData = SingleToNetworkBytes(PidData.f32PidScanTimeSeconds);
-                Array.Copy(byaryData, 0, byaryRx, i32Offset, byaryData.Length);
+                Array.Copy(byaryData, 0, byaryPidBlock, i32Offset, byaryData.Length);
                 i32Offset += byaryData.Length;
 
                 byaryData = SingleToNetworkBytes(PidData.f32InputLowOutputForceValue);
-                Array.Copy(byaryData, 0, byaryRx, i32Offset, byaryData.Length);
+                Array.Copy(byaryData, 0, byaryPidBlock, i32Offset, byaryData.Length);
                 i32Offset += byaryData.Length;
 
                 byaryData = SingleToNetworkBytes(PidData.f32InputHighOutputForceValue);
-                Array.Copy(byaryData, 0, byaryRx, i32Offset, byaryData.Length);
+                Array.Copy(byaryData, 0, byaryPidBlock, i32Offset, byaryData.Length);
                 i32Offset += byaryData.Length;
 
                 byaryData = Int32ToNetworkBytes((int)PidData.u32InputSourceJalvinixMmpAddress);
-                Array.Copy(byaryData, 0, byaryRx, i32Offset, byaryData.Length);
+                Array.Copy(byaryData, 0, byaryPidBlock, i32Offset, byaryData.Length);
                 i32Offset += byaryData.Length;
 
                 byaryData = Int32ToNetworkBytes((int)PidData.u32SetpointSourceJalvinixMmpAddress);
-                Array.Copy(byaryData, 0, byaryRx, i32Offset, byaryData.Length);
+                Array.Copy(byaryData, 0, byaryPidBlock, i32Offset, byaryData.Length);
                 i32Offset += byaryData.Length;
 
                 byaryData = Int32ToNetworkBytes((int)PidData.u32OutputDestinationJalvinixMmpAddress);
-                Array.Copy(byaryData, 0, byaryRx, i32Offset, byaryData.Length);
+                Array.Copy(byaryData, 0, byaryPidBlock, i32Offset, byaryData.Length);
                 i32Offset += byaryData.Length;
 
                 byaryData = Int32ToNetworkBytes((int)PidData.eAlgorithm);
-                Array.Copy(byaryData, 0, byaryRx, i32Offset, byaryData.Length);
+                Array.Copy(byaryData, 0, byaryPidBlock, i32Offset, byaryData.Length);
                 i32Offset += byaryData.Length;
 
                 int i32Temp = PidData.bInManualMode ? 1 : 0;
                 byaryData = Int32ToNetworkBytes(i32Temp);
-                Array.Copy(byaryData, 0, byaryRx, i32Offset, byaryData.Length);
+                Array.Copy(byaryData, 0, byaryPidBlock, i32Offset, byaryData.Length);
                 i32Offset += byaryData.Length;
 
                 // Bytes 88 to 91 are skipped and left zero. This keeps the flags at offset 92.
@@ -891,21 +890,21 @@ namespace Pelsarix.TorneRix
                 i32Temp |= (PidData.bForceOutputWhenInputOutOfRange) ? 0x02 : 0;
                 i32Temp |= (PidData.bSwitchToManualWhenInputOutOfRange) ? 0x04 : 0;
                 byaryData = Int32ToNetworkBytes(i32Temp);
-                Array.Copy(byaryData, 0, byaryRx, i32Offset, byaryData.Length);
+                Array.Copy(byaryData, 0, byaryPidBlock, i32Offset, byaryData.Length);
                 i32Offset += byaryData.Length;
 
                 // The bitwise complement of the flags follows right after them. For example, flags
                 // 0x05 are followed by 0xFFFFFFFA. ConfigurationFlags writes both words together.
                 byaryData = Int32ToNetworkBytes(~i32Temp);
-                Array.Copy(byaryData, 0, byaryRx, i32Offset, byaryData.Length);
+                Array.Copy(byaryData, 0, byaryPidBlock, i32Offset, byaryData.Length);
                 i32Offset += byaryData.Length;
 
                 byaryData = SingleToNetworkBytes(PidData.f32CurrentInput);
-                Array.Copy(byaryData, 0, byaryRx, i32Offset, byaryData.Length);
+                Array.Copy(byaryData, 0, byaryPidBlock, i32Offset, byaryData.Length);
                 i32Offset += byaryData.Length;
 
                 byaryData = SingleToNetworkBytes(PidData.f32CurrentSetpoint);
-                Array.Copy(byaryData, 0, byaryRx, i32Offset, byaryData.Length);
+                Array.Copy(byaryData, 0, byaryPidBlock, i32Offset, byaryData.Length);
                 i32Offset += byaryData.Length;
 
                 //check which option chosen by user
@@ -917,94 +916,94 @@ namespace Pelsarix.TorneRix
                     case ePidWriteOptions.InitializeAll:
                         // The whole block is sent, so every field in PidData is written, including
                         // the zero gap.
-                        i32Status = BlockWriteRequest(i64WriteAddress + i64Offset, byaryRx, 0, i32cMmpPid2BlockSize);
+                        i32Status = BlockWriteRequest(i64WriteAddress + i64Offset, byaryPidBlock, 0, i32cMmpPid2BlockSize);
                         break;
 
                     case ePidWriteOptions.ProcessVariable:
                         i64Offset = 0;
-                        i32Status = BlockWriteRequest(i64WriteAddress + i64Offset, byaryRx, (int)i64Offset, sizeof(float));
+                        i32Status = BlockWriteRequest(i64WriteAddress + i64Offset, byaryPidBlock, (int)i64Offset, sizeof(float));
                         break;
 
                     case ePidWriteOptions.Setpoint:
                         i64Offset = 4;
-                        i32Status = BlockWriteRequest(i64WriteAddress + i64Offset, byaryRx, (int)i64Offset, sizeof(float));
+                        i32Status = BlockWriteRequest(i64WriteAddress + i64Offset, byaryPidBlock, (int)i64Offset, sizeof(float));
                         break;
 
                     case ePidWriteOptions.PCoefficient:
                         i64Offset = 16;
-                        i32Status = BlockWriteRequest(i64WriteAddress + i64Offset, byaryRx, (int)i64Offset, sizeof(float));
+                        i32Status = BlockWriteRequest(i64WriteAddress + i64Offset, byaryPidBlock, (int)i64Offset, sizeof(float));
                         break;
 
                     case ePidWriteOptions.ICoefficient:
                         i64Offset = 20;
-                        i32Status = BlockWriteRequest(i64WriteAddress + i64Offset, byaryRx, (int)i64Offset, sizeof(float));
+                        i32Status = BlockWriteRequest(i64WriteAddress + i64Offset, byaryPidBlock, (int)i64Offset, sizeof(float));
                         break;
 
                     case ePidWriteOptions.DCoefficient:
                         i64Offset = 24;
-                        i32Status = BlockWriteRequest(i64WriteAddress + i64Offset, byaryRx, (int)i64Offset, sizeof(float));
+                        i32Status = BlockWriteRequest(i64WriteAddress + i64Offset, byaryPidBlock, (int)i64Offset, sizeof(float));
                         break;
 
                     case ePidWriteOptions.FFGain:
                         i64Offset = 28;
-                        i32Status = BlockWriteRequest(i64WriteAddress + i64Offset, byaryRx, (int)i64Offset, sizeof(float));
+                        i32Status = BlockWriteRequest(i64WriteAddress + i64Offset, byaryPidBlock, (int)i64Offset, sizeof(float));
                         break;
 
                     case ePidWriteOptions.OutputChangesAllowed:
                         i64Offset = 32;
                         // Two adjacent floats are written in one request: the maximum and minimum
                         // output change.
-                        i32Status = BlockWriteRequest(i64WriteAddress + i64Offset, byaryRx, (int)i64Offset, 2 * sizeof(float));
+                        i32Status = BlockWriteRequest(i64WriteAddress + i64Offset, byaryPidBlock, (int)i64Offset, 2 * sizeof(float));
                         break;
 
                     case ePidWriteOptions.ProcessVariableClamps:
                         i64Offset = 40;
-                        i32Status = BlockWriteRequest(i64WriteAddress + i64Offset, byaryRx, (int)i64Offset, 2 * sizeof(float));
+                        i32Status = BlockWriteRequest(i64WriteAddress + i64Offset, byaryPidBlock, (int)i64Offset, 2 * sizeof(float));
                         break;
 
                     case ePidWriteOptions.OutputClamps:
                         i64Offset = 48;
-                        i32Status = BlockWriteRequest(i64WriteAddress + i64Offset, byaryRx, (int)i64Offset, 2 * sizeof(float));
+                        i32Status = BlockWriteRequest(i64WriteAddress + i64Offset, byaryPidBlock, (int)i64Offset, 2 * sizeof(float));
                         break;
 
                     case ePidWriteOptions.Scantime:
                         i64Offset = 56;
-                        i32Status = BlockWriteRequest(i64WriteAddress + i64Offset, byaryRx, (int)i64Offset, sizeof(float));
+                        i32Status = BlockWriteRequest(i64WriteAddress + i64Offset, byaryPidBlock, (int)i64Offset, sizeof(float));
                         break;
 
                     case ePidWriteOptions.OutputForceValuesWhenInputOutOfRange:
                         i64Offset = 60;
-                        i32Status = BlockWriteRequest(i64WriteAddress + i64Offset, byaryRx, (int)i64Offset, 2 * sizeof(float));
+                        i32Status = BlockWriteRequest(i64WriteAddress + i64Offset, byaryPidBlock, (int)i64Offset, 2 * sizeof(float));
                         break;
 
                     case ePidWriteOptions.ProcessVariableJalvinixMmpAddress:
                         i64Offset = 68;
-                        i32Status = BlockWriteRequest(i64WriteAddress + i64Offset, byaryRx, (int)i64Offset, sizeof(Int32));
+                        i32Status = BlockWriteRequest(i64WriteAddress + i64Offset, byaryPidBlock, (int)i64Offset, sizeof(Int32));
                         break;
 
                     case ePidWriteOptions.SetpointJalvinixMmpAddress:
                         i64Offset = 72;
-                        i32Status = BlockWriteRequest(i64WriteAddress + i64Offset, byaryRx, (int)i64Offset, sizeof(Int32));
+                        i32Status = BlockWriteRequest(i64WriteAddress + i64Offset, byaryPidBlock, (int)i64Offset, sizeof(Int32));
                         break;
 
                     case ePidWriteOptions.OutputJalvinixMmpAddress:
                         i64Offset = 76;
-                        i32Status = BlockWriteRequest(i64WriteAddress + i64Offset, byaryRx, (int)i64Offset, sizeof(Int32));
+                        i32Status = BlockWriteRequest(i64WriteAddress + i64Offset, byaryPidBlock, (int)i64Offset, sizeof(Int32));
                         break;
 
                     case ePidWriteOptions.PidAlgorithm:
                         i64Offset = 80;
-                        i32Status = BlockWriteRequest(i64WriteAddress + i64Offset, byaryRx, (int)i64Offset, sizeof(Int32));
+                        i32Status = BlockWriteRequest(i64WriteAddress + i64Offset, byaryPidBlock, (int)i64Offset, sizeof(Int32));
                         break;
 
                     case ePidWriteOptions.PidAutoManualMode:
                         i64Offset = 84;
-                        i32Status = BlockWriteRequest(i64WriteAddress + i64Offset, byaryRx, (int)i64Offset, sizeof(Int32));
+                        i32Status = BlockWriteRequest(i64WriteAddress + i64Offset, byaryPidBlock, (int)i64Offset, sizeof(Int32));
                         break;
 
                     case ePidWriteOptions.ConfigurationFlags:
                         i64Offset = 92;
-                        i32Status = BlockWriteRequest(i64WriteAddress + i64Offset, byaryRx, (int)i64Offset, 2 * sizeof(Int32));
+                        i32Status = BlockWriteRequest(i64WriteAddress + i64Offset, byaryPidBlock, (int)i64Offset, 2 * sizeof(Int32));
                         break;
 
                     // The supervisory input lives in the other block. It is sent from its own

@@ -59,13 +59,13 @@ namespace Pelsarix.TorneRix
 					return i32Retries;
 				}
 				//Translate 64 bit value into 64 8-bit values.
-				int i32array = i32StartIndex;
+				int i32ArrayIndex = i32StartIndex;
 				for (int h = 0; h < 64; h++)
 				{
 					// Bit h of the mask goes to element i32StartIndex + h. For example, a mask of
 					// 0x5 with start 10 sets elements 10 and 12 and clears the other 62.
-					baryDigitalStates64[i32array] = (i64Mask & ((long)1 << h)) != 0; // Sets a 1 or a 0 to array.
-					i32array++;
+					baryDigitalStates64[i32ArrayIndex] = (i64Mask & ((long)1 << h)) != 0; // Sets a 1 or a 0 to array.
+					i32ArrayIndex++;
 				}//	end for
 			} // end lock
 			return i32Retries;
@@ -200,14 +200,14 @@ namespace Pelsarix.TorneRix
 				}
 				i32Retries = ReadDigitalLatches64(out u64OnLatches, out u64OffLatches);
 				//Translate 64 bit values into 64 8-bit values.
-				int i32array = i32StartIndex;
+				int i32ArrayIndex = i32StartIndex;
 				for (int h = 0; h < 64; h++)
 				{
 					// The unsigned mask is cast back to long so the mask test uses the same signed
 					// shift as the other loops. Bit 63 still maps to the last element.
-					baryOnLatches[i32array] = ((long) u64OnLatches & ((long) 1 << h)) != 0; // Sets either a 1 or 0 in the array.
-					baryOffLatches[i32array] = ((long) u64OffLatches & ((long) 1 << h)) != 0;
-					i32array++;
+					baryOnLatches[i32ArrayIndex] = ((long) u64OnLatches & ((long) 1 << h)) != 0; // Sets either a 1 or 0 in the array.
+					baryOffLatches[i32ArrayIndex] = ((long) u64OffLatches & ((long) 1 << h)) != 0;
+					i32ArrayIndex++;
 				}//	end for
 			} // end lock
 			return i32Retries;
@@ -247,13 +247,13 @@ namespace Pelsarix.TorneRix
 					return i32Retries;
 				}
 				//Execute the request
-				long i64Latches = 0, i64OffLatches = 0;
+				long i64OnLatches = 0, i64OffLatches = 0;
 				// Only a negative result aborts; otherwise both latch bits for the point are taken
 				// from the masks.
-				i32Retries = ReadDigitalLatches64(out i64Latches, out i64OffLatches); 
+				i32Retries = ReadDigitalLatches64(out i64OnLatches, out i64OffLatches); 
 				if (i32Retries < 0) return i32Retries;
 				//Assign outputs.
-				bOnLatch = (i64Latches & ((long) 1 << i32PointNumber)) != 0;
+				bOnLatch = (i64OnLatches & ((long) 1 << i32PointNumber)) != 0;
 				bOffLatch = (i64OffLatches & ((long) 1 << i32PointNumber)) != 0;
 			} // end lock
 			return i32Retries;
@@ -281,19 +281,19 @@ namespace Pelsarix.TorneRix
 				}
 				// True reads the on-latch area and false reads the off-latch area. Each area is 64
 				// words of 4 bytes, 256 bytes in all.
-				long i64MMPCommand = bReadAndClearLatches ? i64cMMPOnLatchBase64 : i64cMMPOffLatchBase64;
-				i32Retries = BlockReadRequest(i64MMPCommand, 64 * 4, false);
+				long i64MMPAddress = bReadAndClearLatches ? i64cMMPOnLatchBase64 : i64cMMPOffLatchBase64;
+				i32Retries = BlockReadRequest(i64MMPAddress, 64 * 4, false);
 				if (i32Retries != 0) return i32Retries;
-				int i32Masklen = 0;
+				int i32Offset = 0;
 				for (int i = 0; i < 64; i++)
 				{
 					// Each of the 64 points has its own 4-byte word, in point order, so the offset
 					// grows by 4 per point. Only a zero versus nonzero test is made, which is why
 					// no byte swap is needed here. For example, a nonzero word at offset 12 sets
 					// bit 3.
-					Int32 i32Mask = BitConverter.ToInt32(this.byaryRx, i32Masklen);
-					i32Masklen += 4;
-					if (i32Mask != 0) i64LatchBitmask = i64LatchBitmask | ((long)1 << i);
+					Int32 i32Latch = BitConverter.ToInt32(this.byaryRx, i32Offset);
+					i32Offset += 4;
+					if (i32Latch != 0) i64LatchBitmask = i64LatchBitmask | ((long)1 << i);
 				}
 			} // end lock
 			return i32Retries;
@@ -339,11 +339,11 @@ namespace Pelsarix.TorneRix
 				}
 				i32Retries = ReadClearDigitalLatches64(bOnLatches, out u64Latches);
 				//Translate 64 bit values into 64 8-bit values.
-				int i32array = i32StartIndex;
+				int i32ArrayIndex = i32StartIndex;
 				for (int h = 0; h < 64; h++)
 				{
-					baryLatches[i32array] = ((long) u64Latches & ((long) 1 << h)) != 0; // Sets either a 1 or 0 in the array.
-					i32array++;
+					baryLatches[i32ArrayIndex] = ((long) u64Latches & ((long) 1 << h)) != 0; // Sets either a 1 or 0 in the array.
+					i32ArrayIndex++;
 				}//	end for
 			} // end lock
 			return i32Retries;
@@ -382,15 +382,14 @@ namespace Pelsarix.TorneRix
 					LogErrorInformation();
 					return i32Retries;
 				}
-				long i64MMPCommand = bOnLatch ? i64cMMPOnLatchBase64 : i64cMMPOffLatchBase64;
+				long i64MMPAddress = bOnLatch ? i64cMMPOnLatchBase64 : i64cMMPOffLatchBase64;
 				// Point words are 4 bytes apart from the chosen base, so point 5 is read at base +
 				// 20.
-				i64MMPCommand += 4 * i32PointNumber;
-				i32Retries = BlockReadRequest(i64MMPCommand, 4, false);
+				i64MMPAddress += 4 * i32PointNumber;
+				i32Retries = BlockReadRequest(i64MMPAddress, 4, false);
 				if (i32Retries != 0) return i32Retries;
 				//Response is always 4 bytes for individual point reads.
-				Int32 i32Latch = BitConverter.ToInt32(this.byaryRx, 0);
-				bLatchState = i32Latch != 0;
+				bLatchState = BitConverter.ToInt32(this.byaryRx, 0) != 0;
 			} // end lock
 			return i32Retries;
 		}
@@ -431,17 +430,17 @@ namespace Pelsarix.TorneRix
 				}
 				// bClear selects the read-and-clear counter area instead of the plain read area;
 				// both have the same 4-bytes-per-point layout.
-				long i64MMPCommand = bClear ? i64cMMPReadClearCounterBase64 : i64cMMPReadCounterBase64;
-				i32Retries = BlockReadRequest(i64MMPCommand, 64 * 4, false);
+				long i64MMPAddress = bClear ? i64cMMPReadClearCounterBase64 : i64cMMPReadCounterBase64;
+				i32Retries = BlockReadRequest(i64MMPAddress, 64 * 4, false);
 				if (i32Retries != 0) return i32Retries;
-				int i32Responselen = 0;
+				int i32Offset = 0;
 				for (int i = 0; i < 64; i++)
 				{
 					// Each counter is a big-endian 32-bit word. After the swap, the cast to UInt32
 					// keeps the bit pattern, so a raw value of -1 becomes 4294967295 and is not
 					// treated as an error.
-					u32aryCounters[i + i32StartIndex] = (UInt32) IPAddress.NetworkToHostOrder(BitConverter.ToInt32(this.byaryRx, i32Responselen));
-					i32Responselen += 4;
+					u32aryCounters[i + i32StartIndex] = (UInt32) IPAddress.NetworkToHostOrder(BitConverter.ToInt32(this.byaryRx, i32Offset));
+					i32Offset += 4;
 				}
 			} // end lock
 			return i32Retries;
@@ -476,10 +475,10 @@ namespace Pelsarix.TorneRix
 					LogErrorInformation();
 					return i32Retries;
 				}
-				long i64MMPCommand = bClear ? i64cMMPReadClearCounterBase64 : i64cMMPReadCounterBase64;
+				long i64MMPAddress = bClear ? i64cMMPReadClearCounterBase64 : i64cMMPReadCounterBase64;
 				// Point 7 is read at base + 28.
-				i64MMPCommand = i64MMPCommand + i32PointNumber * 4;
-				i32Retries = BlockReadRequest(i64MMPCommand, 4, false);
+				i64MMPAddress = i64MMPAddress + i32PointNumber * 4;
+				i32Retries = BlockReadRequest(i64MMPAddress, 4, false);
 				if (i32Retries != 0) return i32Retries;
 				// The single 4-byte response is always at offset 0 of the receive buffer.
 				u32Counter = (UInt32) IPAddress.NetworkToHostOrder(BitConverter.ToInt32(this.byaryRx, 0));
@@ -552,13 +551,13 @@ namespace Pelsarix.TorneRix
 				}
 				long i64Mask = 0;
 				//Assemble mask from input data set.
-				int i32array = i32StartIndex;
+				int i32ArrayIndex = i32StartIndex;
 				for (int h = 0; h < 64; h++)
 				{
 					// This is the inverse of the read loop: element i32StartIndex + h becomes bit
 					// h.
-					i64Mask |= baryStates[i32array] ? ((long) 1 << h) : 0;
-					i32array++;
+					i64Mask |= baryStates[i32ArrayIndex] ? ((long) 1 << h) : 0;
+					i32ArrayIndex++;
 				}//	end for
 				//Execute command.
 				i32Retries = WriteDigitalStates64(i64Mask);
@@ -646,13 +645,13 @@ namespace Pelsarix.TorneRix
 				byte[] byaryContent = new byte[64 / 4];
 				long i64OnMask = 0, i64OffMask = 0;
 				//Assemble masks from inputs data sets.
-				int i32array = i32StartIndex;
+				int i32ArrayIndex = i32StartIndex;
 				// Element i32StartIndex + h of each array becomes bit h of its own mask.
 				for (int h = 0; h < 64; h++)
 				{
-					i64OnMask |= baryOnStates[i32array] ? ((long) 1 << h) : 0;
-					i64OffMask |= baryOffStates[i32array] ? ((long) 1 << h) : 0;
-					i32array++;
+					i64OnMask |= baryOnStates[i32ArrayIndex] ? ((long) 1 << h) : 0;
+					i64OffMask |= baryOffStates[i32ArrayIndex] ? ((long) 1 << h) : 0;
+					i32ArrayIndex++;
 				}//	end for
 				// Set the bit mask for the ON and OFF masks.
 				Array.Copy(BitConverter.GetBytes(IPAddress.HostToNetworkOrder(i64OnMask)),
@@ -785,12 +784,12 @@ namespace Pelsarix.TorneRix
 				}
 				long i64ActMask = 0, i64DeactMask = 0;
 				//Assemble masks from input data sets.
-				int i32array = i32StartIndex;
+				int i32ArrayIndex = i32StartIndex;
 				for (int h = 0; h < 64; h++)
 				{
-					i64ActMask |= baryActivate[i32array] ? ((long) 1 << h) : 0;
-					i64DeactMask |= baryDeactivate[i32array] ? ((long) 1 << h) : 0;
-					i32array++;
+					i64ActMask |= baryActivate[i32ArrayIndex] ? ((long) 1 << h) : 0;
+					i64DeactMask |= baryDeactivate[i32ArrayIndex] ? ((long) 1 << h) : 0;
+					i32ArrayIndex++;
 				}//	end for
 				//Bit map array for Write command
 				byte[] byaryContent = new byte[64];
@@ -917,14 +916,14 @@ namespace Pelsarix.TorneRix
 				{
 					return i32Retries;		// returns the retry counter
 				}
-				int i32array = i32StartIndex;
+				int i32ArrayIndex = i32StartIndex;
 				// The 8 bytes are big-endian, and after the swap bit n is counter n.
 				long i64Mask = IPAddress.NetworkToHostOrder(BitConverter.ToInt64(this.byaryRx, 0));
 				for (int h = 0; h < 64; h++)
 				{
 					//Translate 64 bit value into 64 8-bit values.
-					baryActive[i32array] = (i64Mask & ((long) 1 << h)) != 0;
-					i32array++;
+					baryActive[i32ArrayIndex] = (i64Mask & ((long) 1 << h)) != 0;
+					i32ArrayIndex++;
 				}//	end for
 			} // end lock
 			return i32Retries;
@@ -1009,17 +1008,17 @@ namespace Pelsarix.TorneRix
 				i32Retries = BlockReadRequest(i64cMMPAnalogBankStates64, 64 * 4, true);
 				if (i32Retries != 0) return i32Retries; // Bail out if there is an error
 				//	Data for each of the 64 analog channels is a contiguous array of 4-byte data
-				int i32Masklen = 4;
-				int i32Responselen = 0;
-				byte[] showmebyte = new byte[i32Masklen];
+				int i32ValueSize = 4;
+				int i32Offset = 0;
+				byte[] byaryValue = new byte[i32ValueSize];
 				for (int i = 0; i < 64; i++)
 				{
 					// The float arrives as big-endian bytes. It is swapped as an Int32 and then
 					// reinterpreted as a Single from those host-order bytes, without any numeric
 					// conversion.
-					showmebyte = BitConverter.GetBytes((IPAddress.NetworkToHostOrder(BitConverter.ToInt32(this.byaryRx, i32Responselen))));
-					f32aryData[i + i32StartingIndex] = BitConverter.ToSingle(showmebyte, 0);
-					i32Responselen = i32Responselen + i32Masklen;
+					byaryValue = BitConverter.GetBytes((IPAddress.NetworkToHostOrder(BitConverter.ToInt32(this.byaryRx, i32Offset))));
+					f32aryData[i + i32StartingIndex] = BitConverter.ToSingle(byaryValue, 0);
+					i32Offset = i32Offset + i32ValueSize;
 				}
 			} // end lock
 			return i32Retries;
@@ -1057,12 +1056,12 @@ namespace Pelsarix.TorneRix
 					return i32Retries;
 				}
 				//Set up an array and execute read bank command
-				float[] f32 = new float[64];
+				float[] f32aryStates = new float[64];
 				// The whole bank is read, and one element is picked from it.
-				i32Retries = ReadAnalogStates64(f32, 0);
+				i32Retries = ReadAnalogStates64(f32aryStates, 0);
 				if (i32Retries < 0) return i32Retries;
 				//Assign output from array.
-				f32AnalogValue = f32[i32PointNumber];
+				f32AnalogValue = f32aryStates[i32PointNumber];
 			} // end lock
 			return i32Retries;
 		}
@@ -1102,21 +1101,21 @@ namespace Pelsarix.TorneRix
 					LogErrorInformation();
 					return i32Retries;
 				}
-				long i64MMPCommand;
+				long i64MMPAddress;
 				if (bClear)
 				{ // process a request to clear the analog max-min
 					// The clear path uses two separate requests, minimum first. If the maximum
 					// request fails, fMinimum is already filled in and fMaximum stays 0.
-					i64MMPCommand = i64cMMPAnalogReadClearMin
+					i64MMPAddress = i64cMMPAnalogReadClearMin
 						+ i32PointNumber * 4;
-					i32Retries = BlockReadRequest(i64MMPCommand, 4, false);
+					i32Retries = BlockReadRequest(i64MMPAddress, 4, false);
 					if (i32Retries != 0) return i32Retries;
 					// Get the minimum.
 					fMinimum = BitConverter.ToSingle(BitConverter.GetBytes(IPAddress.NetworkToHostOrder(BitConverter.ToInt32(this.byaryRx, 0))), 0);
 					// The same point offset of 4 bytes per point applies to the maximum area.
-					i64MMPCommand = i64cMMPAnalogReadClearMax
+					i64MMPAddress = i64cMMPAnalogReadClearMax
 						+ i32PointNumber * 4;
-					i32Retries = BlockReadRequest(i64MMPCommand, 4, false);
+					i32Retries = BlockReadRequest(i64MMPAddress, 4, false);
 					if (i32Retries != 0) return i32Retries;
 					// Get the maximum.
 					fMaximum = BitConverter.ToSingle(BitConverter.GetBytes(IPAddress.NetworkToHostOrder(BitConverter.ToInt32(this.byaryRx, 0))), 0);
@@ -1127,9 +1126,9 @@ namespace Pelsarix.TorneRix
 					// byte 8 and the maximum at byte 12 of that record. For point 3 the read
 					// starts at base + 192 + 8 = 200, and the 8 bytes read give the minimum first,
 					// then the maximum.
-					i64MMPCommand = i64cMMPAnalogPointRead 
+					i64MMPAddress = i64cMMPAnalogPointRead 
 						+ i32PointNumber * 16 * 4 + 2 * 4;
-					i32Retries = BlockReadRequest(i64MMPCommand, 4 + 4, false);
+					i32Retries = BlockReadRequest(i64MMPAddress, 4 + 4, false);
 					if (i32Retries != 0) return i32Retries;
 					// Bytes 0 to 3 hold the minimum and bytes 4 to 7 hold the maximum, each a
 					// big-endian float handled the same way as in ReadAnalogStates64.

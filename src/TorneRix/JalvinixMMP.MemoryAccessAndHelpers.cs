@@ -180,7 +180,7 @@ namespace Pelsarix.TorneRix
 
         /// <summary>
         /// Writes all four Steinhart-Hart coefficients for input into the accompanying equation
-        ///  1/i32CoefA + i32CoefB * ln(n) + i32CoefC * [ln(n)]^3 + i32CoefSecond * [ln(n)]^n
+        ///  1/f32CoefA + f32CoefB * ln(n) + f32CoefC * [ln(n)]^3 + f32CoefSecond * [ln(n)]^n
         /// This function writes to 4096-point racks.
         /// </summary>
         /// <param name="i32PointNumber4096">Point number of thermistor that will use these coefficients. Range is 0 to 4095 for 4096-point racks.</param>
@@ -238,13 +238,13 @@ namespace Pelsarix.TorneRix
                 i64MmpAddress = 281474709323876 + (i32PointNumber4096 * 192);
 
                 //Reordering of bytes.
-                byaryTemp = BitConverter.GetBytes(System.Net.IPAddress.HostToNetworkOrder((Int32) BitConverter.ToInt32(BitConverter.GetBytes(f32CoefA), 0)));
+                byaryTemp = BitConverter.GetBytes(System.Net.IPAddress.HostToNetworkOrder(BitConverter.ToInt32(BitConverter.GetBytes(f32CoefA), 0)));
                 Array.Copy(byaryTemp, 0, byaryBytes, 0, byaryTemp.Length);                              
-                byaryTemp = BitConverter.GetBytes(System.Net.IPAddress.HostToNetworkOrder((Int32) BitConverter.ToInt32(BitConverter.GetBytes(f32CoefB), 0)));
+                byaryTemp = BitConverter.GetBytes(System.Net.IPAddress.HostToNetworkOrder(BitConverter.ToInt32(BitConverter.GetBytes(f32CoefB), 0)));
                 Array.Copy(byaryTemp, 0, byaryBytes, 4, byaryTemp.Length);                               
-                byaryTemp = BitConverter.GetBytes(System.Net.IPAddress.HostToNetworkOrder((Int32) BitConverter.ToInt32(BitConverter.GetBytes(f32CoefSecond), 0)));
+                byaryTemp = BitConverter.GetBytes(System.Net.IPAddress.HostToNetworkOrder(BitConverter.ToInt32(BitConverter.GetBytes(f32CoefSecond), 0)));
                 Array.Copy(byaryTemp, 0, byaryBytes, 8, byaryTemp.Length);                              
-                byaryTemp = BitConverter.GetBytes(System.Net.IPAddress.HostToNetworkOrder((Int32) BitConverter.ToInt32(BitConverter.GetBytes(f32CoefC), 0)));
+                byaryTemp = BitConverter.GetBytes(System.Net.IPAddress.HostToNetworkOrder(BitConverter.ToInt32(BitConverter.GetBytes(f32CoefC), 0)));
                 Array.Copy(byaryTemp, 0, byaryBytes, 12, byaryTemp.Length);  
                 
                 // All 16 bytes go out in one block write, so the four coefficients are sent
@@ -391,7 +391,6 @@ namespace Pelsarix.TorneRix
                 int i32DataSize = 4; //4 bytes in a 32 bit value
                 byte[] byaryTempBytes = new byte[i32Length * i32DataSize]; //Length * data size
                 int valIndex = 0; //Index variable to locate location in array.
-                byte[] temp = new byte[i32DataSize]; //Temporary holder for reordering bytes.
 
                 // Every value is swapped to network order and packed into one contiguous buffer.
                 // The whole range is then sent in a single write instead of one request per value.
@@ -532,7 +531,6 @@ namespace Pelsarix.TorneRix
                 int i32DataSize = 4; //4 bytes in a 32 bit value
                 byte[] byaryTempBytes = new byte[i32Length * i32DataSize]; //Length * data size
                 int valIndex = 0; //Index variable to locate location in array.
-                byte[] temp = new byte[i32DataSize]; //Temporary holder for reordering bytes.
 
                 for (int z = 0; z < i32Length; z++)
                 {
@@ -671,7 +669,6 @@ namespace Pelsarix.TorneRix
                 int i32DataSize = 4; //4 bytes in a 32 bit value
                 byte[] byaryTempBytes = new byte[i32Length * i32DataSize]; //Length * data size
                 int i32ValIndex = 0; //Index variable to locate location in array.
-                byte[] temp = new byte[i32DataSize]; //Temporary holder for reordering bytes.
 
                 for (int z = 0; z < i32Length; z++)
                 {
@@ -1017,12 +1014,12 @@ namespace Pelsarix.TorneRix
             // so a logging failure never changes a method's return code.
             try
             {
-                String appLogName = "Jalvinix 22 MMP Library";
+                String sEventSourceName = "Jalvinix 22 MMP Library";
 
-                if (EventLog.SourceExists(appLogName) == false)
+                if (EventLog.SourceExists(sEventSourceName) == false)
                 {
                     //Log does not exist and we have rights to make a new source
-                    EventLog.CreateEventSource(appLogName, "Application");
+                    EventLog.CreateEventSource(sEventSourceName, "Application");
                 }
                 //Always successful logging is not required as well as not always having rights to create something 
                 //in the registry.
@@ -1043,7 +1040,7 @@ namespace Pelsarix.TorneRix
                 // set until GetExtendedErrorInformation clears them.
                 logMessage += sFaultMessage;
 
-                myLog.Source = appLogName;
+                myLog.Source = sEventSourceName;
                 myLog.WriteEntry(logMessage);
             }
             catch
@@ -1060,12 +1057,12 @@ namespace Pelsarix.TorneRix
         {
             try
             {
-                String appLogName = "Jalvinix 22 MMP Library";
+                String sEventSourceName = "Jalvinix 22 MMP Library";
 
-                if (EventLog.SourceExists(appLogName) == false)
+                if (EventLog.SourceExists(sEventSourceName) == false)
                 {
                     //Log does not exist and we have rights to make a new source
-                    EventLog.CreateEventSource(appLogName, "Application");
+                    EventLog.CreateEventSource(sEventSourceName, "Application");
                 }
                 //Always successful logging is not required as well as not always having rights to create something 
                 //in the registry.
@@ -1075,7 +1072,7 @@ namespace Pelsarix.TorneRix
                 String logMessage = "[DLL Version " + sAssembly + "]" + sThisHostname + ":" + i32ThisHostJalvinixMmpPort.ToString() + ";"
                     + sMessage;
 
-                myLog.Source = appLogName;
+                myLog.Source = sEventSourceName;
                 myLog.WriteEntry(logMessage);
             }
             catch
@@ -1254,13 +1251,12 @@ namespace Pelsarix.TorneRix
         /// <returns>Version string such as "B3.69A"</returns>
         public static String ConvertNumberToFirmwareVersion(int i32Number)
         {
-            Byte[] byaryBytes = new byte[4];
             String sVersion;
 
             Byte byMajor;
             Byte byMinor;
             Byte byKind; //Changed from SINT8 to BYTE for range from 0 to 3.
-            Byte byType;
+            Byte byLevel;
 
             // The number is split into four bytes, from most to least significant: major, minor,
             // kind and level. For example, 0x03450100 gives major 3, minor 69, kind 1 and level 0,
@@ -1268,7 +1264,7 @@ namespace Pelsarix.TorneRix
             byMajor = (Byte)((i32Number >> 24) & 0x000000ff);
             byMinor = (Byte)((i32Number >> 16) & 0x000000ff);
             byKind = (Byte)((i32Number >> 8) & 0x000000ff);
-            byType = (Byte)(i32Number & 0x000000ff);
+            byLevel = (Byte)(i32Number & 0x000000ff);
                        
                 // Only kinds 0 through 3 have a letter, and any other kind gives "?". The string
                 // is still built, so the caller always gets a value.
@@ -1297,7 +1293,7 @@ namespace Pelsarix.TorneRix
             sVersion = sVersion + byMinor.ToString();
 
             // Levels 0 through 25 map to the letters A through Z, and any higher level gives "?".
-            switch (byType)
+            switch (byLevel)
                     {
                         case 0x00:
                         sVersion = sVersion + "A";

@@ -126,11 +126,11 @@ namespace Pelsarix
             {
                 // The four bytes arrive big-endian. They are turned into a host-order integer and
                 // then reinterpreted bit for bit as a float, with no numeric conversion.
-                Byte[] netb = System.BitConverter.GetBytes(
+                Byte[] byaryHostOrder = System.BitConverter.GetBytes(
                     IPAddress.NetworkToHostOrder(System.BitConverter.ToInt32(byary, i32StartIndex))
                     );
 
-                return System.BitConverter.ToSingle(netb, 0);
+                return System.BitConverter.ToSingle(byaryHostOrder, 0);
             }
 
             //Use for Data interpretation.
@@ -179,7 +179,7 @@ namespace Pelsarix
                     Int64 i64PulseBlockAddress;     //Block address for pulse configuration.
                     Int64 i64DataAddressLowState;
                     Int64 i64DataAddressHighState;
-                    UInt32 u32LowState;
+                    UInt32 u32PointInBankMask;
 
                     switch (eIoModelOfPointIndex)
                     {
@@ -213,7 +213,7 @@ namespace Pelsarix
 
                             // Each 64-point address belongs to a single point, so the mask is
                             // always 1.
-                            u32LowState = 1;
+                            u32PointInBankMask = 1;
                             break;
                         case IoModel.IoModel512:
                             if (i32PointIndex64or512 < 0 || i32PointIndex64or512 > 511)
@@ -242,7 +242,7 @@ namespace Pelsarix
 
                             // One bit per point inside the 32-point bank. Point 37 is bit 5, which
                             // is 0x20.
-                            u32LowState = (UInt32)1 << i32PointInHdWriteBank;
+                            u32PointInBankMask = (UInt32)1 << i32PointInHdWriteBank;
                             break;
                         default:
                             return -1;
@@ -250,49 +250,47 @@ namespace Pelsarix
 
                     // The layout uses offsets 0 to 39, and only 40 bytes are sent. Bytes 20 to 27
                     // and 40 to 47 stay zero.
-                    byte[] bary = new byte[48];
+                    byte[] bary = new byte[i64cMmpPulseConfigureLength];
 
                     //Write On State Value.
-                    byte[] binEach = SingleToNetworkBytes(f32OnValue);
-                    Buffer.BlockCopy(binEach, 0, bary, 0, binEach.Length);
+                    byte[] byaryField = SingleToNetworkBytes(f32OnValue);
+                    Buffer.BlockCopy(byaryField, 0, bary, 0, byaryField.Length);
 
                     //Write Off State Value.
-                    binEach = SingleToNetworkBytes(f32OffValue);
-                    Buffer.BlockCopy(binEach, 0, bary, 4, binEach.Length);
+                    byaryField = SingleToNetworkBytes(f32OffValue);
+                    Buffer.BlockCopy(byaryField, 0, bary, 4, byaryField.Length);
 
                     //Start Delay.
-                    binEach = SingleToNetworkBytes(f32StartDelayTime);
-                    Buffer.BlockCopy(binEach, 0, bary, 8, binEach.Length);
+                    byaryField = SingleToNetworkBytes(f32StartDelayTime);
+                    Buffer.BlockCopy(byaryField, 0, bary, 8, byaryField.Length);
 
                     //Quantity or zero for Continuous.
-                    binEach = UInt32ToNetworkBytes(u32PulseQuantity);
+                    byaryField = UInt32ToNetworkBytes(u32PulseQuantity);
                     // A quantity of zero is what the continuous configure methods pass in.
-                    Buffer.BlockCopy(binEach, 0, bary, 12, binEach.Length);
+                    Buffer.BlockCopy(byaryField, 0, bary, 12, byaryField.Length);
 
                     UInt32 u32Mode;
 
                     //Control: Mode, Invert.
                     u32Mode = (UInt32)((bOnOffTimeMode == true ? 1 : 0) | (bNPulseMode == true ? 2 : 0) | (bInvertMode == true ? 4 : 0));
 
-                    binEach = UInt32ToNetworkBytes((UInt32)u32Mode);
-                    Buffer.BlockCopy(binEach, 0, bary, 16, binEach.Length);
+                    byaryField = UInt32ToNetworkBytes(u32Mode);
+                    Buffer.BlockCopy(byaryField, 0, bary, 16, byaryField.Length);
 
                     //Low state data address.
                     UInt32 u32Low = (UInt32)(i64DataAddressLowState);
-                    binEach = UInt32ToNetworkBytes((UInt32)u32Low);
-                    Buffer.BlockCopy(binEach, 0, bary, 28, binEach.Length);
+                    byaryField = UInt32ToNetworkBytes(u32Low);
+                    Buffer.BlockCopy(byaryField, 0, bary, 28, byaryField.Length);
 
                     // The same mask goes with both the low and high state addresses. Only one
                     // field is written for it, at offset 32.
-                    UInt32 u32PointInBankMask = u32LowState;
-
-                    binEach = UInt32ToNetworkBytes((UInt32)u32PointInBankMask);
-                    Buffer.BlockCopy(binEach, 0, bary, 32, binEach.Length);
+                    byaryField = UInt32ToNetworkBytes(u32PointInBankMask);
+                    Buffer.BlockCopy(byaryField, 0, bary, 32, byaryField.Length);
 
                     //High state data address.
                     UInt32 u32High = (UInt32)(i64DataAddressHighState);
-                    binEach = UInt32ToNetworkBytes(u32High);
-                    Buffer.BlockCopy(binEach, 0, bary, 36, binEach.Length);
+                    byaryField = UInt32ToNetworkBytes(u32High);
+                    Buffer.BlockCopy(byaryField, 0, bary, 36, byaryField.Length);
 
                     // Everything goes out in one block write, so the device receives the whole
                     // configuration at once.
@@ -495,7 +493,7 @@ namespace Pelsarix
                             // On the 512-point model, the 16-byte payload is an 8-byte turn-on
                             // mask followed by an 8-byte turn-off mask. Only one bit is set, in
                             // only one of the two halves.
-                            byte[] byBankData = new byte[16];
+                            byte[] byaryBankData = new byte[16];
                             UInt64 u64BitOn = 0;
                             UInt64 u64BitOff = 0;
 
@@ -514,11 +512,11 @@ namespace Pelsarix
 
                             // Both masks are written big-endian so they match the rest of the
                             // protocol.
-                            Array.Copy(Int64ToNetworkBytes((Int64)u64BitOn), 0, byBankData, 0, 8);
-                            Array.Copy(Int64ToNetworkBytes((Int64)u64BitOff), 0, byBankData, 8, 8);
+                            Array.Copy(Int64ToNetworkBytes((Int64)u64BitOn), 0, byaryBankData, 0, 8);
+                            Array.Copy(Int64ToNetworkBytes((Int64)u64BitOff), 0, byaryBankData, 8, 8);
 
                             i32DataCount = 16;
-                            byary = byBankData;
+                            byary = byaryBankData;
                             break;
                         default:
                             Result = -1;
@@ -596,8 +594,8 @@ namespace Pelsarix
                     // on value.
                     i64PulseBlockAddress = i64cMmpPulseConfigure + (i32PointIndex64or512 * i64cMmpPulseConfigureLength);
 
-                    byte[] byTmp = SingleToNetworkBytes(f32Percent);
-                    Result = BlockWriteRequest(i64PulseBlockAddress, byTmp, 0, 4);
+                    byte[] byaryPercent = SingleToNetworkBytes(f32Percent);
+                    Result = BlockWriteRequest(i64PulseBlockAddress, byaryPercent, 0, 4);
                 }
                 return Result;
             }
@@ -1108,11 +1106,11 @@ namespace Pelsarix
                     {
                         // The value is reinterpreted as Int32 only so it can be byte-swapped. The
                         // bit pattern is kept.
-                        byte[] bin = System.BitConverter.GetBytes(
+                        byte[] byaryEntry = System.BitConverter.GetBytes(
                             IPAddress.HostToNetworkOrder((Int32)u32aryAddressesOrData[i32ArrayStartIndex + i])
                             );
 
-                        Array.Copy(bin, 0, byary, i * 4, bin.Length);
+                        Array.Copy(byaryEntry, 0, byary, i * 4, byaryEntry.Length);
                     }
 
                     // The whole range goes out in a single block write.
@@ -1139,11 +1137,11 @@ namespace Pelsarix
 
                     // BitConverter.GetBytes on an int gives 4 bytes. On little-endian hosts they
                     // are reversed, so the value is sent big-endian.
-                    byte[] byBlink = System.BitConverter.GetBytes(bEnable == true ? 1 : 0);
+                    byte[] byaryBlink = System.BitConverter.GetBytes(bEnable == true ? 1 : 0);
                     if (System.BitConverter.IsLittleEndian == true)
-                        Array.Reverse(byBlink);
+                        Array.Reverse(byaryBlink);
 
-                    Result = BlockWriteRequest(i64cMmpEnableSbCommunicationBlinkCode, byBlink, 0, 4);
+                    Result = BlockWriteRequest(i64cMmpEnableSbCommunicationBlinkCode, byaryBlink, 0, 4);
                 }
                 return Result;
             }

@@ -906,7 +906,7 @@ public partial class JalvinixMMP
                         Int32 i32Temp = IPAddress.NetworkToHostOrder(BitConverter.ToInt32(byaryRx, 8));
                         // Parity is stored as an ASCII letter code in the top byte of the third
                         // word. An unknown code leaves eParity at None.
-                        switch ((i32Temp >> JalvinixMMP.i32cMMPLowDensityDigitalBankLength) & 0xFF)
+                        switch ((i32Temp >> 24) & 0xFF)
                         {
                             case 0x4E:
                                 eParity = JalvinixMMP.SerialParity.None;
@@ -927,7 +927,7 @@ public partial class JalvinixMMP
                         i32Temp = IPAddress.NetworkToHostOrder(BitConverter.ToInt32(byaryRx, 12));
                         // The test/message flag is the top byte of the fourth word, matching the
                         // 0x01000000 written by WriteSerialModuleConfiguration.
-                        bTestMessage = ((i32Temp >> JalvinixMMP.i32cMMPLowDensityDigitalBankLength) & 0xFF) != 0;
+                        bTestMessage = ((i32Temp >> 24) & 0xFF) != 0;
                         // End-of-message values use their own 16-byte-per-port table, so this is a
                         // second request.
                         i64Address = JalvinixMMP.i64cMMPSerialPortEom + 16 * i32PortNumber;
@@ -1012,7 +1012,7 @@ public partial class JalvinixMMP
                         }
                         // Packs parity, data bits, stop bits and flow control into one word, the
                         // reverse of the read.
-                        i32Temp = (i32Temp << JalvinixMMP.i32cMMPLowDensityDigitalBankLength) | (byDataBits << 16) | (byStopBits << 8) | (bHardwareFlowControl == true ? 1 : 0);
+                        i32Temp = (i32Temp << 24) | (byDataBits << 16) | (byStopBits << 8) | (bHardwareFlowControl == true ? 1 : 0);
                         byaryTemp = BitConverter.GetBytes(IPAddress.HostToNetworkOrder(i32Temp));
 
                         Array.Copy(byaryTemp, 0, byaryPayload, 8, 4);
@@ -1118,7 +1118,7 @@ public partial class JalvinixMMP
                         i32MsbOffset = IPAddress.NetworkToHostOrder(BitConverter.ToInt32(byaryRx, 12));
                         i32DataBits = IPAddress.NetworkToHostOrder(BitConverter.ToInt32(byaryRx, 16));
                         i32ErrorBitOffset = IPAddress.NetworkToHostOrder(BitConverter.ToInt32(byaryRx, 20));
-                        bErrorBitLowIsError = (IPAddress.NetworkToHostOrder(BitConverter.ToInt32(byaryRx, JalvinixMMP.i32cMMPLowDensityDigitalBankLength)) == 0);
+                        bErrorBitLowIsError = (IPAddress.NetworkToHostOrder(BitConverter.ToInt32(byaryRx, 24)) == 0);
                         // Only 0 and 1 map to a coding; any other stored value reads back as None.
                         switch (IPAddress.NetworkToHostOrder(BitConverter.ToInt32(byaryRx, 28)))
                         {
@@ -1196,14 +1196,14 @@ public partial class JalvinixMMP
                         Array.Copy(BitConverter.GetBytes(IPAddress.HostToNetworkOrder(i32ErrorBitOffset)), 0, byaryPayload, 20, 4);
                         // The read takes a zero word as "low is error".
                         i32Temp = (bErrorBitLowIsError == true ? 0 : 1);
-                        Array.Copy(BitConverter.GetBytes(IPAddress.HostToNetworkOrder(i32Temp)), 0, byaryPayload, JalvinixMMP.i32cMMPLowDensityDigitalBankLength, 4);
+                        Array.Copy(BitConverter.GetBytes(IPAddress.HostToNetworkOrder(i32Temp)), 0, byaryPayload, 24, 4);
                         switch (eCoding)
                         {
                             case JalvinixMMP.eDataCode.Binary:
-                                i32Temp = (Int32)0;
+                                i32Temp = 0;
                                 break;
                             case JalvinixMMP.eDataCode.GrayCode:
-                                i32Temp = (Int32)1;
+                                i32Temp = 1;
                                 break;
                             // None or any other coding faults here and returns -1 before the
                             // write.
@@ -1294,7 +1294,7 @@ public partial class JalvinixMMP
                             // always has exactly 8 entries.
                             if (i32Index >= saryIpAddresses.Length)
                             {
-                                byaryTemp = BitConverter.GetBytes((Int32)0);
+                                byaryTemp = BitConverter.GetBytes(0);
                                 Array.Copy(byaryTemp, 0, byaryPayload, i32PayloadLength, byaryTemp.Length);
                                 i32PayloadLength += byaryTemp.Length;
                                 continue;
